@@ -1,0 +1,48 @@
+using UnityEngine;
+
+namespace AnimationOrTween
+{
+	public enum Direction
+	{
+		/// <summary>
+		/// The values -1, 0 and 1 serve as a sign for play direction, with 0 meaning toggle.
+		/// </summary>
+		Reverse = -1,
+		Toggle = 0,
+		Forward = 1
+	}
+
+	public enum DisableCondition
+	{
+		/// <summary>
+		/// Matches Direction's signs, so the value shows which direction ends in disabling.
+		/// </summary>
+		DisableAfterReverse = -1,
+		DoNotDisable = 0,
+		DisableAfterForward = 1
+	}
+
+	public enum EnableCondition
+	{
+		DoNothing = 0,
+		EnableThenPlay = 1
+	}
+
+	public enum Trigger
+	{
+		OnClick = 0,
+		OnHover = 1,
+		OnPress = 2,
+		OnHoverTrue = 3,
+		OnHoverFalse = 4,
+		OnPressTrue = 5,
+		OnPressFalse = 6,
+		OnActivate = 7,
+		OnActivateTrue = 8,
+		OnActivateFalse = 9,
+		OnDoubleClick = 10,
+		OnSelect = 11,
+		OnSelectTrue = 12,
+		OnSelectFalse = 13
+	}
+}

@@ -1,0 +1,27 @@
+using UnityEngine;
+
+public class BtnEnterCureRoom : MonoBehaviour {
+
+	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+    void OnClick()
+    {
+        // A key sends the player straight to battle; otherwise the cure room assign scene loads.
+        if ( Date.hasKey )
+        {
+            UILoading.Instance.LoadScene( "Battle" );
+        }
+        else
+        {
+            UILoading.Instance.LoadScene( "level_assign_cure" );
+        }
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+public class DontRemoveOnLoad : MonoBehaviour
+{
+	void Start () 
+	{
+		DontDestroyOnLoad(gameObject);
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+}

@@ -1,0 +1,39 @@
+using UnityEngine;
+using System;
+public class PvPTime : MonoBehaviour {
+    public UILabel LbTime;
+    DateTime m_time;
+    public GameObject DlgOver;
+    public static int PvPLevelTime =0;
+    /// <summary>
+    /// The static limit is cleared per scene, so a value left from an earlier battle does not carry
+    /// into the countdown.
+    /// </summary>
+    void Start() {
+        PvPLevelTime = 0;
+        if (Assign.Instance().Battletype == BaseStage.BATTLE_TYPE.PVP && LbTime != null)
+        {
+            LbTime.enabled = true;
+        }
+    }
+    void Update() {
+        if (LbTime != null && Assign.Instance().Battletype == BaseStage.BATTLE_TYPE.PVP)
+        { 
+            // Minutes and Seconds are the components of the elapsed span, so the label counts down
+            // from PvPLevelTime:59 and restarts each minute.
+            TimeSpan timespna= System.DateTime.Now - Assign.Instance().GetTime();
+            LbTime.text = (PvPLevelTime - timespna.Minutes).ToString() + ":" + (59-timespna.Seconds).ToString();
+            // This fires only if a frame lands inside the exact second where both parts reach
+            // zero; setting PvPLevelTime to -1 afterwards keeps it from firing again.
+            if (PvPLevelTime - timespna.Minutes == 0 && 59 - timespna.Seconds == 0)
+            {
+                PvPLevelTime = -1;
+                LbTime.gameObject.SetActive(false);
+                if (DlgOver != null)
+                {
+                    DlgOver.SetActive(true);
+                } 
+            }
+        }  
+    }
+}

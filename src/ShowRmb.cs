@@ -1,0 +1,31 @@
+using UnityEngine;
+
+public class ShowRmb : MonoBehaviour 
+{
+
+	// Use this for initialization
+	void Start () 
+	{
+        // Mansion.Main has to exist at Start, because the null check is only in Update.
+        GetComponent<ShowValue>().SetValue((int)Mansion.Main.gold);
+	}
+	
+	// Update is called once per frame
+	void Update () 
+	{
+	    if(Mansion.Main == null)
+		{
+			return ;
+		}
+		// A change in gold updates the number and restarts the parent's scale tween to draw
+		// attention to it.
+		if(GetComponent<ShowValue>().GetValue() != (int)Mansion.Main.gold)
+		{
+			GetComponent<ShowValue>().SetValue((int)Mansion.Main.gold);
+			
+			TweenScale tween = transform.parent.GetComponent<TweenScale>();
+			tween.enabled = true;
+			tween.Reset();
+		}
+	}
+}

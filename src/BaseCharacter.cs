@@ -15,6 +15,8 @@ public class BaseCharacter
         怪物,
         傀儡,
         设施,
+        男主 = 将领,
+        英雄 = 将领,
     }
 
     public enum PROFESSION_TYPE

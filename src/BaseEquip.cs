@@ -290,6 +290,7 @@ public class BaseEquip : BaseItem
        法术,
        普通攻击,
        真实,
+       英雄技能,
    }
 
    public enum ATK_TYPE

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Proto;
 
 public class BtnJoinGM : MonoBehaviour
 {

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtoMsg;
 /// <summary>
 /// 按钮进入PVP关卡
 /// </summary>

@@ -1,5 +1,4 @@
 using UnityEngine;
-using ProtoMsg;
 
 /// <summary>
 ///  治疗城墙逻辑类

@@ -274,7 +274,7 @@ public class CommunicationMsg
         // Field order in this reply is continuous-day count, reward string, equipment count, then
         // per item an InstItem followed by its BaseItem; reading out of order misaligns the rest
         // of the packet.
-        SignInData.InstData.signInContinuousNum = (int)pkt.ReadUInt8();
+        SignInData.InstData.signInContinuousNum = pkt.ReadUInt8();
         var rewardInfoStr = pkt.ReadString();
         int equipLength = (int)pkt.ReadUInt8();
         for (int i = 0; i < equipLength; i++)

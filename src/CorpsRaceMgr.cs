@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using NetMessage;
 
 /// <summary>
 /// Drives a two-squad automatic battle as a single static instance, advancing one turn after each

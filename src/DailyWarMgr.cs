@@ -45,7 +45,7 @@ public class PvPAttackerInfo
         {
             FightResult.PickInfo info = new FightResult.PickInfo();
             info.name = pkt.ReadString();
-            info.count = (int)pkt.ReadUInt8();
+            info.count = pkt.ReadUInt8();
 
             data.spoofItems.Add(info);
         }
@@ -232,7 +232,7 @@ public class PvPSystemInfo
             { 
                 FightResult.PickInfo infoPick = new FightResult.PickInfo();
                    infoPick.name = pkt.ReadString();
-                   infoPick.count = (int)pkt.ReadUInt8();
+                   infoPick.count = pkt.ReadUInt8();
 
                    info.spoofItems.Add(infoPick);
             }

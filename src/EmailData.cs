@@ -9,6 +9,7 @@ public class EmailData
     {
         系统,
         玩家,
+        公会,
     }
     public EMAIL_TYPE emailType = EMAIL_TYPE.玩家;
     public DateTime sendDate = new DateTime();

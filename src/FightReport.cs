@@ -10,6 +10,8 @@ public class FightReport
         B,
         C,
         NONE,
+        ONE = B,
+        TWO = A,
     }
     
     public BaseStage.BATTLE_TYPE battleType;

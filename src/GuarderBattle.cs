@@ -219,7 +219,7 @@ public class GuarderBattle : MonoBehaviour {
 
             SelectMaskLg.lg.SelectTarget(currentSkill.mSkill.castTargetType, gameObject,true);
 
-            if (currentSkill.mSkill.condition == BaseSkill.COND_TYPE.AST_REACH_POINT)
+            if (currentSkill.mSkill.condition == BaseEquip.EFFECTCONDITION.玩家选择)
             {
                 currentSkill.CastingFxCenterPos = gameObject.transform.localPosition;
             }

@@ -2124,6 +2124,7 @@ public class GuarderLogic : MonoBehaviour
         无 = 0,
         暴击姿态,
         格挡姿态,
+        普通 = 无,
     }
 
     /// <summary>

@@ -304,7 +304,7 @@ public class InstCharacter
 			{
 				BaseEquip baseEquip = (BaseEquip)this.instItems[i].Item;
 				baseEquip.Lv = this.instItems[i].Lv;
-				baseEquip.InitEffectValue(this, initData, (int)this.Lv, (int)this.instItems[i].Lv);
+				baseEquip.InitEffectValue(this, initData, this.Lv, this.instItems[i].Lv);
 			}
 		}
 	}

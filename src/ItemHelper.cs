@@ -177,6 +177,8 @@ public class BaseStage
         坟墓,           //【31】
         设施,           //【32】
         未知,
+        英雄 = 将领,
+        NULL = 未知,
     }
 
     public enum ACTION_TYPE
@@ -187,6 +189,7 @@ public class BaseStage
         资源,        //这种地图块只能被经过一次
 
         未知,
+        交互,
     }
 
 

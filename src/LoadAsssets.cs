@@ -65,6 +65,8 @@ public class LoadAsssets : MonoBehaviour
 	float delayTime = 0.0f;
 	bool testMode = false;
 	string UpdateServerURL;
+	/// <summary>The update server's address: a setting, which the start points at its own machine.</summary>
+	public static string UpdateServerAddress = "http://203.0.113.10/";
 	public UPDATESTATE state;
 	void Awake ()
 	{
@@ -86,7 +88,7 @@ public class LoadAsssets : MonoBehaviour
 		}
 		else
 		{
-			UpdateServerURL = "http://203.0.113.10/";
+			UpdateServerURL = UpdateServerAddress;
 		}
 		
 		if(Application.platform == RuntimePlatform.Android)

@@ -5,7 +5,6 @@ using System.Net.Sockets;
 
 using UnityEngine;
 using MxNetwork;
-using XLua;
 
 public class NetworkDispatcher
 {

@@ -275,7 +275,7 @@ public class NpcLogic : MonoBehaviour
                 {
                     // Deals true damage equal to 5% of max life. For example, a max life of 1234
                     // gives 61.
-                    tmps2[0].Hurt((ushort)(tmps2[0].attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.生命) * 0.05),BaseEquip.TYPE.真实,string.Empty);
+                    tmps2[0].Hurt((ushort)(tmps2[0].attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.生命) * 0.05),BaseEquip.TYPE.真实,string.Empty, false, null);
                     GameDate.Instance().InitGameObjWithZ("FXLunPan_PickupSkull01Hit", GameDate.ResType.特效, tmps2[0].transform.FindChild("Fx_Anchor"));
                 }
                 break;

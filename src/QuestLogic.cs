@@ -157,6 +157,7 @@ public class QuestLogic {
         成功,
         失败,
         完成,
+        进行中 = 成功,
     }
     private delegate void QuestEvent();
 }

@@ -871,7 +871,7 @@ public class Room : MonoBehaviour
                 GameObject so = GameDate.Instance().InitGameObjWithZ("ObjSkill", GameDate.ResType.UI, AssistantDate[positon].transform);
                 Skill skill = so.GetComponent<Skill>();
                 AssistantDate[positon].skill.Add(skill);
-                skill.Initial(AssistantDate[positon].attribute.attribute.instItems[i].Item, ((Component)AssistantDate[positon]).gameObject);
+                skill.Initial(AssistantDate[positon].attribute.attribute.instItems[i].Item as BaseEquip, ((Component)AssistantDate[positon]).gameObject);
                 // Only passive skills are prepared at creation. Active ones wait for the player.
                 if (skill.IsPassive)
                 {
@@ -1412,12 +1412,12 @@ public class Room : MonoBehaviour
 
                     // Skills above the character's level are skipped. This reads instItems[i], so
                     // instItems must be at least as long as the skill list being checked.
-                    if (attribute.instItems[i].Item.unlockLv > attribute.Lv)
+                    if ((attribute.instItems[i].Item as BaseEquip).unlockLv > attribute.Lv)
                         continue;
                     GameObject gb = GameDate.Instance().InitGameObj("ObjSkill", GameDate.ResType.UI, SkillManager.transform);
                     gb.name = attribute.bsc.name + attribute.instItems[i].Item.name;
                     Skill s = gb.GetComponent<Skill>();
-                    s.Initial(attribute.instItems[i].Item, newGuarder);
+                    s.Initial(attribute.instItems[i].Item as BaseEquip, newGuarder);
                     newGuarder.GetComponent<GuarderLogic>().skill.Add(s);
                 }
             }
@@ -2843,7 +2843,7 @@ public class Room : MonoBehaviour
             BaseItem.HostSkillList.TryGetValue(Mansion.Main.curHostSkill, out MasterSkill);
             MasterSkillObj = GameDate.Instance().InitGameObjWithZ("ObjSkill", GameDate.ResType.UI, transform);
             Skill SK = MasterSkillObj.GetComponent<Skill>();
-            SK.Initial(MasterSkill, HeroDate.gameObject);
+            SK.Initial(MasterSkill as BaseEquip, HeroDate.gameObject);
             SK.Prepare(false);
             
             MasterSkillObj.name = "主攻技" + MasterSkill.name;

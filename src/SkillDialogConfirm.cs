@@ -213,7 +213,7 @@ public class SkillDialogConfirm : MonoBehaviour
 //自动攻击的时候，看不到技能效果，这里判断是否为自动模式，不是则弹出看不到技能界面
             else if (!Room.Instance().IsAutoMode)
             {
-                UIShowMsgError.Instance.OnShowErrorInfo((Mabel.LanguageKey)9083);
+                UIShowMsgError.Instance.OnShowErrorInfo(9083u);
                 SkillManager.Instance().ReadySkill = null;
                 return;
             }
@@ -262,7 +262,7 @@ public class SkillDialogConfirm : MonoBehaviour
         {
             if (!Room.Instance().IsAutoMode)
             {
-                UIShowMsgError.Instance.OnShowErrorInfo((Mabel.LanguageKey)9083);
+                UIShowMsgError.Instance.OnShowErrorInfo(9083u);
                 SkillManager.Instance().ReadySkill = null;
                 GameObject.Destroy(objskill);
                 return;

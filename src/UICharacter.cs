@@ -607,7 +607,7 @@ public class UICharacter : MonoBehaviour
         }
         if (SptStateReady != null)
         {
-            if (InstChar.state == BaseCharacter.CHAR_STATE.空闲)
+            if (InstChar.state == InstCharacter.STATE.FREE)
             {
                 if (SptStateReady.gameObject.activeInHierarchy)
                     SptStateReady.gameObject.SetActive(false);

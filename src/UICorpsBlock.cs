@@ -240,7 +240,7 @@ public class UICorpsBlock : MonoBehaviour
 		}
 	}
 
-    public void ShowLightIcon(bool bShow, bool Down)
+    public void ShowLightIcon(bool bShow, bool Down = true)
     {
         if (SptIcon == null)
         {
@@ -312,7 +312,7 @@ public class UICorpsBlock : MonoBehaviour
         }
         SptIcon.MakePixelPerfect();
     }
-    public void ShowActionIcon(bool bShow, bool Down)
+    public void ShowActionIcon(bool bShow, bool Down = true)
     {
         if (SptAction == null)
         {

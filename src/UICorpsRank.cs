@@ -1,5 +1,4 @@
 using UnityEngine;
-using MM.Graphic;
 
 [AddComponentMenu("MM/ShareUI/CorpsRank")]
 public class UICorpsRank : MonoBehaviour

@@ -110,13 +110,13 @@ public class UIHeroSoul : UIItem
 				if (LbQualityUpMoney != null)
 				{
 					// Recruiting costs base × starNum, the same as upgrading from grade 0.
-					uint money = PurchasetMsg.Instance().SoulMoney * bc.starNum;
+					uint money = (uint)(PurchasetMsg.Instance().SoulMoney * bc.starNum);
 					LbQualityUpMoney.text = money.ToString();
 				}
 				
 				if (LbQualityUpPill != null)
 				{
-					uint pill = PurchasetMsg.Instance().SoulPill * bc.starNum;
+					uint pill = (uint)(PurchasetMsg.Instance().SoulPill * bc.starNum);
 					LbQualityUpPill.text = pill.ToString();
 				}
 			}

@@ -437,7 +437,7 @@ public class UIItem : MonoBehaviour
                 // These skill fields cast without checking type, so these labels must only be
                 // wired on views that show BaseEquip items.
                 BaseEquip skill = (BaseEquip)tmpBaseItem;
-                if(skill.skillType == BaseProperty.SKILL_TYPE.英雄技能)
+                if(skill.skillType == BaseEquip.TYPE.英雄技能)
                 {
                     LbSkillType.text = "[ff3000]" + skill.skillType.ToString() + "[-]";
                 }

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using Mansion;
+using static Mansion;
 using UnityEngine;
 
 /// <summary>

@@ -149,10 +149,8 @@ public class UILoading : MonoBehaviour {
 	}
 	public void HideLoading()
 	{
-		// Every reply received hides the overlay and also disconnects the game server.
+		// Every reply received hides the overlay.
 		Instance.Show(false);
-
-		NetworkDispatcher.Instance.DisconnectGameServer();
 	}
 	private void OnReconnectToServerFinish()
 	{

@@ -1,7 +1,5 @@
 using System;
 using UnityEngine;
-using TORLEVIO.Utils;
-using TORLEVIO.Communication.Msg;
 
 /// <summary>
 /// Shows the main character's summary; every label is optional and left untouched when not assigned

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TORLEVIO.Communication.Msg;
 
 /// <summary>
 /// 剑客升级新开功能展示

@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using TORLEVIO.Communication.Msg;
 
 /// <summary>
 /// Stage map panel: the normal and hero modes share the same reward and level display, switched by

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using Mansion;
 
 /// <summary>
 /// Per-stage entry: shows star rating, lock state and possible drops, and starts a battle or a

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 
 using UnityEngine;
-using Mansion;
 
 /// <summary>
 /// Fills the fixed pool of stage entries for the map chosen in pveStageInfo.lastMap.

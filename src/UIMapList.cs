@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-using Mansion;
 
 /// <summary>
 /// Map selection screen; a single live instance is reachable through Instance.

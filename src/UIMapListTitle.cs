@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using Mansion;
 
 [AddComponentMenu("MM/ShareUI/MapListTitle")]
 public class UIMapListTitle : MonoBehaviour

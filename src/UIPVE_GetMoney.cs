@@ -130,10 +130,10 @@ public class UIPVE_GetMoney : MonoBehaviour {
         if (!FightMsg.Instance().CheckFormation())
             return ;
 
-        VipInfo.InstInfo inst = Mansion.Main.CurVipInfo.instInfos[(uint)VipInfo.EEffectKind.PVEReset];
-        VipData data = Mansion.Main.CurVipInfo.vipContext.vipDatas[(uint)VipInfo.EEffectKind.PVEReset];
+        VipInfo.InstInfo inst = Mansion.Main.CurVipInfo.instInfos[(uint)VipContext.INFO_TYPE.智勇夺金];
+        VipData data = Mansion.Main.CurVipInfo.vipContext.vipDatas[(uint)VipContext.INFO_TYPE.智勇夺金];
 
-        // Blocks the fight once the PVEReset purchase count reaches the VIP extra limit and shows
+        // Blocks the fight once the 智勇夺金 purchase count reaches the VIP extra limit and shows
         // error 9074.
         if (inst.buyNum >= data.extraNum)
         {

@@ -5,7 +5,6 @@ using System.IO;
 using System.Collections.Generic;
 using System;
 using System.Text;
-using CoreDataStruct;
 
 // 逐级喂奶
 [AddComponentMenu("MM/ShareUI/PrimerMgr")]

@@ -1,5 +1,4 @@
 using UnityEngine;
-using CoreDataStruct;
 
 [AddComponentMenu("MM/ShareUI/PurchaseGoldGoods")]
 public class UIPurchaseGoldGoods : MonoBehaviour

@@ -24,7 +24,7 @@ public class UIStatisticsData : MonoBehaviour
 
         if (LbRecruitNum != null) {
             // The total is read again every frame, so the label follows changes without any event.
-            LbRecruitNum.text = statDatas.totalDatas[(uint)StatType.累计抽将次数].ToString();
+            LbRecruitNum.text = statDatas.totalDatas[(uint)StatisticsData.INFO_TYPE.招募].ToString();
         }
     }
 }

@@ -1,0 +1,73 @@
+using System.IO;
+using MxNetwork;
+using UnityEngine;
+using Xunit;
+
+/// <summary>J1 to J4: start, login, character creation, leave and reconnect.</summary>
+public class LoginTests
+{
+    [Fact]
+    public void BootLoadsTheLoginSceneAndSavesTheServerVersion()
+    {
+        Servers.Boot();
+        Assert.Equal("denglu", Application.loadedLevelName);
+        Assert.Equal("更新完成", LoadAsssets.Instance().Lb_state.text);
+        Assert.Contains("Version=\"" + GameServer.UpdateServer.Version + "\"", File.ReadAllText(Application.dataPath + "/StreamingAssets/config.xml"));
+    }
+
+    [Fact]
+    public void KnownAccountLogsInAndLoadsTheLobby()
+    {
+        Servers.Game.Players.Remove("known");
+        Servers.Game.CreatePlayer("known", "pw", "主公");
+        Servers.Boot();
+        Engine.Until(() => UIServerList.Instance.Grid.transform.childCount == 1, "the server list");
+        Assert.Equal("local", UIServerList.Instance.Grid.GetComponentInChildren<UIServerData>().InstData.name);
+
+        Servers.Login("known");
+        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
+        Assert.Equal("主公", Mansion.Main.name);
+    }
+
+    [Fact]
+    public void NewAccountCreatesACharacter()
+    {
+        Servers.Boot();
+        Servers.Login("new" + System.Guid.NewGuid().ToString("N"));
+        Engine.Until(() => Application.loadedLevelName == Scenes.CreateCharacter, "result 9008");
+
+        Program.Touch("RandomName");
+        UILabel name = GameObject.Find("Name").GetComponent<UILabel>();
+        Engine.Until(() => name.text != "", "a random name");
+
+        Program.Touch("Name=");
+        Program.Touch("Create");
+        Msgbx box = UIShowMsgError.Instance.GetComponentInChildren<Msgbx>();
+        Assert.Equal(NetMsgError.Instance().GetError(9011), box.Msg.text);
+
+        string chosen = "n" + System.Guid.NewGuid().ToString("N").Substring(0, 6);
+        Program.Touch("Name=" + chosen);
+        Program.Touch("Create");
+        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
+        Assert.Equal(chosen, Mansion.Main.name);
+    }
+
+    [Fact]
+    public void DroppedLinkReconnectsAndLeavingReachesTheServer()
+    {
+        Servers.Game.Players.Remove("leaver");
+        GameServer.Player player = Servers.Game.CreatePlayer("leaver", "pw", "离开");
+        Servers.Boot();
+        Servers.Login("leaver");
+        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
+
+        NetworkDispatcher.Instance.DisconnectGameServer();
+        BtnCreateCharacter.RandomName = string.Empty;
+        CharacterMsg.Instance().SubmitGetRandomName(true);
+        Engine.Until(() => BtnCreateCharacter.RandomName != string.Empty, "the answer after the reconnect");
+
+        new GameObject("Exit").AddComponent<UIReturnLogin>();
+        Program.Touch("Exit");
+        Engine.Until(() => !player.Online, "the leave message");
+    }
+}

@@ -18,7 +18,6 @@ public class LoginTests
     [Fact]
     public void KnownAccountLogsInAndLoadsTheLobby()
     {
-        Servers.Game.Players.Remove("known");
         Servers.Game.CreatePlayer("known", "pw", "主公");
         Servers.Boot();
         Engine.Until(() => UIServerList.Instance.Grid.transform.childCount == 1, "the server list");
@@ -55,11 +54,7 @@ public class LoginTests
     [Fact]
     public void DroppedLinkReconnectsAndLeavingReachesTheServer()
     {
-        Servers.Game.Players.Remove("leaver");
-        GameServer.Player player = Servers.Game.CreatePlayer("leaver", "pw", "离开");
-        Servers.Boot();
-        Servers.Login("leaver");
-        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
+        GameServer.Player player = Servers.LoggedIn("leaver");
 
         NetworkDispatcher.Instance.DisconnectGameServer();
         BtnCreateCharacter.RandomName = string.Empty;

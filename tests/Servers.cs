@@ -52,4 +52,14 @@ static class Servers
         Program.Touch("Password=pw");
         Program.Touch("Login");
     }
+
+    /// <summary>A player with a mansion on the server, logged in through the login scene, in the lobby.</summary>
+    public static GameServer.Player LoggedIn(string account)
+    {
+        GameServer.Player player = Game.CreatePlayer(account, "pw", account);
+        Boot();
+        Login(account);
+        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
+        return player;
+    }
 }

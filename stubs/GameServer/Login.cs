@@ -27,10 +27,12 @@ namespace GameServer
             On(PACKET_DEFINE._1002_REQUEST_RANDOM_NAME, RandomName);
             On(PACKET_DEFINE._1003_CREATE_MANSION, CreateMansion);
             On(PACKET_DEFINE._1005_LEAVE_MANSION, LeaveMansion);
-            RegisterCharacterMsg();
+            RegisterHeroes();
+            RegisterHouses();
         }
 
-        partial void RegisterCharacterMsg();
+        partial void RegisterHeroes();
+        partial void RegisterHouses();
 
         /// <summary>The player of the account, made on its first login; a wrong password is refused.</summary>
         Player Enter(Session session, string account, string password)

@@ -10,7 +10,7 @@ static class Servers
     public static readonly int GamePort = FreePort();
     public static readonly GameServer.Server Game = Start();
 
-    static int FreePort()
+    public static int FreePort()
     {
         var l = new TcpListener(IPAddress.Loopback, 0);
         l.Start();

@@ -20,6 +20,11 @@ public static class Scenes
         UIShowMsgError error = boot.AddComponent<UIShowMsgError>();
         error.MsgBox = MessageBox();
         boot.AddComponent<UIPrepareGame>();
+        boot.AddComponent<UIPrimerMgr>();
+        UIStory story = Child(boot, "Story").AddComponent<UIStory>();
+        story.LbTitle = Label(story.gameObject, "StoryTitle");
+        story.LbDialog = Label(story.gameObject, "StoryDialog");
+        Child(boot, "HandleTeacher").AddComponent<UIHandleTeacher>();
         return boot;
     }
 

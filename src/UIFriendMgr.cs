@@ -47,9 +47,8 @@ public class UIFriendMgr : MonoBehaviour
 
     void UpdateFriendList()
     {
-        // Skips the rebuild when the grid child count already matches HeroNpces.Count, even though
-        // the rows come from FriendsList.
-        if (Mansion.Main.HeroNpces.Count == Grid.transform.childCount)
+        // Skips the rebuild when the grid child count already matches FriendsList.Count.
+        if (Mansion.Main.FriendsList.Count == Grid.transform.childCount)
         {
             return;
         }

@@ -132,10 +132,11 @@ namespace GameServer
             }
         }
 
-        /// <summary>The base, equipment and hero messages that come before a mansion's reply.</summary>
+        /// <summary>The item tables, base, equipment and hero messages and the task list that come before a mansion's reply.</summary>
         void PushMansion(Session session)
         {
             Mansion mansion = session.Player.Mansion;
+            PushTables(session);
             Push(session, PACKET_DEFINE._1013_GET_MANSION_BASE, m =>
             {
                 Mansion.ReadBaseData(mansion, ref m);
@@ -143,6 +144,7 @@ namespace GameServer
             });
             Push(session, PACKET_DEFINE._1015_GET_MANSION_EQUIP, m => Mansion.ReadEquipData(mansion, ref m));
             Push(session, PACKET_DEFINE._1014_GET_MANSION_HERO, m => Mansion.ReadCharacterData(mansion, ref m));
+            PushTasks(session);
         }
 
         /// <summary>The data of a mansion level: the next level costs a thousand a level.</summary>
@@ -189,9 +191,10 @@ namespace GameServer
             mansion.CurVipInfo.vipContext = VipLevel(0);
             mansion.actionData = new ActionData();
             mansion.PillDevice = new HouseDevice();
-            mansion.pveStageInfo = new Mansion.PvEStageInfo();
-            mansion.pveStageInfo.MapLevelListInfos = new List<string>[0];
+            mansion.pveStageInfo = NewPveStage();
             mansion.corpsData = new CorpsData();
+            NewHouses(mansion);
+            StartMansion(mansion);
             return mansion;
         }
     }

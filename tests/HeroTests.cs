@@ -13,17 +13,6 @@ public class HeroTests
         return new GameObject(name).AddComponent<T>();
     }
 
-    /// <summary>A player logged in through the login scene, with the mansion set up first.</summary>
-    static GameServer.Player LoggedIn(string account, System.Action<Mansion> setup)
-    {
-        GameServer.Player player = Servers.Game.CreatePlayer(account, "pw", account);
-        setup(player.Mansion);
-        Servers.Boot();
-        Servers.Login(account);
-        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
-        return player;
-    }
-
     /// <summary>A character view; its item arrays are empty, as Unity gives serialized arrays.</summary>
     static UICharacter Character(GameObject go)
     {
@@ -127,7 +116,7 @@ public class HeroTests
     [Fact]
     public void SoulsMakeAndRaiseAHeroFeedItAndSell()
     {
-        GameServer.Player player = LoggedIn("heroes-souls", m =>
+        GameServer.Player player = Servers.LoggedIn("heroes-souls", m =>
         {
             m.AddHeroSoul("张飞将魂", 25);
             m.AddHeroSoul("关羽将魂", 15);
@@ -184,7 +173,7 @@ public class HeroTests
     [Fact]
     public void DevelopAHeroFeedItPillsAndLevelASkill()
     {
-        GameServer.Player player = LoggedIn("heroes-develop", Level5);
+        GameServer.Player player = Servers.LoggedIn("heroes-develop", Level5);
         InstCharacter guan = Mansion.Main.GetHero("关羽");
         UICharacter.sCurHero = guan;
         UIHeroDevelop develop = Screen<UIHeroDevelop>("HeroDevelop");
@@ -231,7 +220,7 @@ public class HeroTests
     [Fact]
     public void WeaponsAndEquipmentLevelSwapChangeAndSell()
     {
-        GameServer.Player player = LoggedIn("heroes-equip", m =>
+        GameServer.Player player = Servers.LoggedIn("heroes-equip", m =>
         {
             Level5(m);
             InstCharacter zhang = new InstCharacter();
@@ -293,7 +282,7 @@ public class HeroTests
     [Fact]
     public void SynthesisMakesTheTargetFromFragmentsAndMaterials()
     {
-        GameServer.Player player = LoggedIn("heroes-synthesis", m => m.AddSynthesisItem("明珠碎片", 5));
+        GameServer.Player player = Servers.LoggedIn("heroes-synthesis", m => m.AddSynthesisItem("明珠碎片", 5));
         UIItemSynthesis synthesis = Screen<UIItemSynthesis>("ItemSynthesis");
         UIItem fragment = Screen<UIItem>("Fragment");
         fragment.baseItem = BaseItem.SynthesisItemList["明珠碎片"];
@@ -336,7 +325,7 @@ public class HeroTests
     [Fact]
     public void RenameAServant()
     {
-        GameServer.Player player = LoggedIn("heroes-rename", AddServants);
+        GameServer.Player player = Servers.LoggedIn("heroes-rename", AddServants);
         UIRename rename = Rename("侍女0", "小红");
         Engine.Until(() => Mansion.Main.GetServant("侍女0").byName == "小红", "the new name");
         Assert.False(rename.gameObject.activeSelf);
@@ -346,7 +335,7 @@ public class HeroTests
     [Fact]
     public void RefusalsLeaveThePlayerAsItWas()
     {
-        GameServer.Player player = LoggedIn("heroes-refused", AddServants);
+        GameServer.Player player = Servers.LoggedIn("heroes-refused", AddServants);
         UIRename rename = Rename("侍女0", "侍女1");
         Engine.Until(() => rename.BtnRename.activeSelf, "the rename refusal");
         Assert.Equal(NetMsgError.Instance().GetError(9012), ErrorShown());

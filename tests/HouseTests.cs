@@ -8,13 +8,7 @@ public class HouseTests
     /// <summary>A player made on the server and changed there before it logs in through the login scene.</summary>
     static GameServer.Player Enter(Action<Mansion> setup)
     {
-        string account = "h" + Guid.NewGuid().ToString("N").Substring(0, 10);
-        GameServer.Player player = Servers.Game.CreatePlayer(account, "pw", account);
-        setup(player.Mansion);
-        Servers.Boot();
-        Servers.Login(account);
-        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
-        return player;
+        return Servers.LoggedIn("h" + Guid.NewGuid().ToString("N").Substring(0, 10), setup);
     }
 
     static InstCharacter Npc(string name)

@@ -11,13 +11,7 @@ public class PurchaseTests
     /// <summary>A player made on the server and changed there before it logs in through the login scene.</summary>
     static GameServer.Player Enter(Action<Mansion> setup)
     {
-        string account = "p" + Guid.NewGuid().ToString("N").Substring(0, 10);
-        GameServer.Player player = Servers.Game.CreatePlayer(account, "pw", account);
-        setup(player.Mansion);
-        Servers.Boot();
-        Servers.Login(account);
-        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
-        return player;
+        return Servers.LoggedIn("p" + Guid.NewGuid().ToString("N").Substring(0, 10), setup);
     }
 
     static T View<T>(string name, GameObject parent = null) where T : Component

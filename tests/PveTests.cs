@@ -13,16 +13,13 @@ public class PveTests
     static GameServer.Player Enter(Action<Mansion> setup, Action<string> booted = null)
     {
         string account = "pve" + (++s_accounts) + Guid.NewGuid().ToString("N").Substring(0, 6);
-        GameServer.Player player = Servers.Game.CreatePlayer(account, "pw", account);
-        player.Mansion.Formation[0] = "关羽";
-        player.Mansion.actionData.curNum = 10;
-        player.Mansion.actionData.useFlags = new byte[] { 1, 2 };
-        setup(player.Mansion);
-        Servers.Boot();
-        booted?.Invoke(account);
-        Servers.Login(account);
-        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
-        return player;
+        return Servers.LoggedIn(account, m =>
+        {
+            m.Formation[0] = "关羽";
+            m.actionData.curNum = 10;
+            m.actionData.useFlags = new byte[] { 1, 2 };
+            setup(m);
+        }, booted);
     }
 
     static void Cleared(Mansion mansion, bool hero)

@@ -10,15 +10,12 @@ public class PvpTests
     /// <summary>A player made on the server with 关羽 in its formation and corps, logged in through the login scene.</summary>
     static GameServer.Player Enter(string prefix, Action<Mansion> setup = null)
     {
-        string account = prefix + Guid.NewGuid().ToString("N").Substring(0, 8);
-        GameServer.Player player = Servers.Game.CreatePlayer(account, "pw", account);
-        player.Mansion.Formation[0] = "关羽";
-        player.Mansion.corpsData.AddMember(0, player.Mansion.GetHero("关羽"));
-        setup?.Invoke(player.Mansion);
-        Servers.Boot();
-        Servers.Login(account);
-        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
-        return player;
+        return Servers.LoggedIn(prefix + Guid.NewGuid().ToString("N").Substring(0, 8), m =>
+        {
+            m.Formation[0] = "关羽";
+            m.corpsData.AddMember(0, m.GetHero("关羽"));
+            setup?.Invoke(m);
+        });
     }
 
     static T View<T>(string name) where T : Component

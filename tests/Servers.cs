@@ -56,8 +56,16 @@ static class Servers
     /// <summary>A player with a mansion on the server, logged in through the login scene, in the lobby.</summary>
     public static GameServer.Player LoggedIn(string account)
     {
+        return LoggedIn(account, m => { });
+    }
+
+    /// <summary>The same, with the server's mansion set up first; booted runs between the boot and the login.</summary>
+    public static GameServer.Player LoggedIn(string account, System.Action<Mansion> setup, System.Action<string> booted = null)
+    {
         GameServer.Player player = Game.CreatePlayer(account, "pw", account);
+        setup(player.Mansion);
         Boot();
+        booted?.Invoke(account);
         Login(account);
         Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
         return player;

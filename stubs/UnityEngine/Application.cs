@@ -2,7 +2,6 @@
 // The platform and the data paths are settings: UNITY_PLATFORM, UNITY_DATA_PATH and
 // UNITY_PERSISTENT_DATA_PATH in the environment, or set by the start and the tests.
 using System;
-using System.Diagnostics;
 using System.IO;
 
 namespace UnityEngine
@@ -86,8 +85,6 @@ namespace UnityEngine
 
     public static class Time
     {
-        static readonly Stopwatch s_clock = Stopwatch.StartNew();
-
         /// <summary>The length of a frame in game seconds: the engine runs a fixed step.</summary>
         public const float FrameLength = 1f / 30f;
 
@@ -95,18 +92,11 @@ namespace UnityEngine
 
         public static float deltaTime { get; private set; }
 
-        public static float timeScale = 1f;
-
         public static int frameCount { get; private set; }
-
-        public static float realtimeSinceStartup
-        {
-            get { return (float)s_clock.Elapsed.TotalSeconds; }
-        }
 
         internal static void Advance()
         {
-            deltaTime = FrameLength * timeScale;
+            deltaTime = FrameLength;
             time += deltaTime;
             frameCount++;
         }

@@ -15,7 +15,7 @@ namespace UnityEngine
                 foreach (Object o in EngineLoop.AllActive(typeof(Camera)))
                 {
                     Camera c = (Camera)o;
-                    if (c.enabled && c.CompareTag("MainCamera"))
+                    if (c.enabled && c.gameObject.tag == "MainCamera")
                     {
                         return c;
                     }

@@ -51,26 +51,11 @@ namespace UnityEngine
             get { return m_gameObject.renderer; }
         }
 
-        public string tag
-        {
-            get { return m_gameObject.tag; }
-            set { m_gameObject.tag = value; }
-        }
-
-        public bool CompareTag(string tag)
-        {
-            return m_gameObject.CompareTag(tag);
-        }
-
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
         public Component GetComponent(string type) { return m_gameObject.GetComponent(type); }
-        public Component[] GetComponents(Type type) { return m_gameObject.GetComponents(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
-        public Component GetComponentInChildren(Type type) { return m_gameObject.GetComponentInChildren(type); }
         public T GetComponentInChildren<T>() { return m_gameObject.GetComponentInChildren<T>(); }
-        public Component[] GetComponentsInChildren(Type type) { return m_gameObject.GetComponentsInChildren(type); }
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive) { return m_gameObject.GetComponentsInChildren(type, includeInactive); }
         public T[] GetComponentsInChildren<T>() { return m_gameObject.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return m_gameObject.GetComponentsInChildren<T>(includeInactive); }
 
@@ -78,10 +63,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) { m_gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { m_gameObject.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { m_gameObject.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName) { m_gameObject.BroadcastMessage(methodName); }
-        public void BroadcastMessage(string methodName, object parameter) { m_gameObject.BroadcastMessage(methodName, parameter); }
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) { m_gameObject.BroadcastMessage(methodName, parameter, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { m_gameObject.SendMessageUpwards(methodName, value, options); }
     }
 
     public class Behaviour : Component
@@ -162,10 +143,7 @@ namespace UnityEngine
         {
             public string method;
             public float time;
-            public float repeat;
         }
-
-        public bool useGUILayout { get; set; }
 
         public static void print(object message)
         {
@@ -191,72 +169,9 @@ namespace UnityEngine
             return routine == null ? null : StartCoroutine(routine);
         }
 
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine co in m_coroutines)
-            {
-                if (co.MethodName == methodName)
-                {
-                    co.Done = true;
-                }
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in m_coroutines)
-            {
-                if (co.Root == routine)
-                {
-                    co.Done = true;
-                }
-            }
-        }
-
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                routine.Done = true;
-            }
-        }
-
-        public void StopAllCoroutines()
-        {
-            foreach (Coroutine co in m_coroutines)
-            {
-                co.Done = true;
-            }
-        }
-
         public void Invoke(string methodName, float time)
         {
-            m_invokes.Add(new InvokeEntry { method = methodName, time = Time.time + time, repeat = -1f });
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            m_invokes.Add(new InvokeEntry { method = methodName, time = Time.time + time, repeat = repeatRate });
-        }
-
-        public void CancelInvoke()
-        {
-            m_invokes.Clear();
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            m_invokes.RemoveAll(e => e.method == methodName);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return m_invokes.Exists(e => e.method == methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return m_invokes.Count > 0;
+            m_invokes.Add(new InvokeEntry { method = methodName, time = Time.time + time });
         }
     }
 }

@@ -169,14 +169,7 @@ namespace UnityEngine
                     {
                         if (e.time <= Time.time && mb.m_invokes.Contains(e))
                         {
-                            if (e.repeat > 0f)
-                            {
-                                e.time += e.repeat;
-                            }
-                            else
-                            {
-                                mb.m_invokes.Remove(e);
-                            }
+                            mb.m_invokes.Remove(e);
                             CallMessage(mb, e.method, null);
                         }
                     }
@@ -325,14 +318,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitForEndOfFrame : YieldInstruction
-    {
-    }
-
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         internal bool m_done;
@@ -347,8 +332,6 @@ namespace UnityEngine
             get { return m_done ? 1f : 0f; }
         }
 
-        public bool allowSceneActivation { get; set; } = true;
-
         internal override bool keepWaiting
         {
             get { return !m_done; }
@@ -360,23 +343,12 @@ namespace UnityEngine
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         readonly MonoBehaviour m_owner;
         object m_wait;
-        internal readonly IEnumerator Root;
         internal bool Done;
 
         internal Coroutine(IEnumerator routine, MonoBehaviour owner)
         {
-            Root = routine;
             m_owner = owner;
             m_stack.Push(routine);
-        }
-
-        internal string MethodName
-        {
-            get
-            {
-                string n = Root.GetType().Name;
-                return n.StartsWith("<") ? n.Substring(1, n.IndexOf('>') - 1) : n;
-            }
         }
 
         internal override bool keepWaiting

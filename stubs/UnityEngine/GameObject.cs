@@ -106,8 +106,6 @@ namespace UnityEngine
             set { SetActive(value); }
         }
 
-        public bool isStatic { get; set; }
-
         public void SetActive(bool value)
         {
             if (m_activeSelf == value)
@@ -124,15 +122,6 @@ namespace UnityEngine
             {
                 DeactivateTree();
             }
-        }
-
-        public void SetActiveRecursively(bool state)
-        {
-            foreach (Transform t in m_transform.m_children.ToArray())
-            {
-                t.gameObject.SetActiveRecursively(state);
-            }
-            SetActive(state);
         }
 
         internal void ActivateTree()
@@ -308,42 +297,6 @@ namespace UnityEngine
             }
         }
 
-        public void BroadcastMessage(string methodName)
-        {
-            BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter)
-        {
-            BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        }
-
-        public void BroadcastMessage(string methodName, SendMessageOptions options)
-        {
-            BroadcastMessage(methodName, null, options);
-        }
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            if (!activeInHierarchy)
-            {
-                return;
-            }
-            SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-            foreach (Transform t in m_transform.m_children.ToArray())
-            {
-                t.gameObject.BroadcastMessage(methodName, parameter, options);
-            }
-        }
-
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            for (Transform t = m_transform; t != null; t = t.m_parent)
-            {
-                t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-            }
-        }
-
         // ---- searches ----------------------------------------------------
 
         public static GameObject Find(string name)
@@ -378,30 +331,6 @@ namespace UnityEngine
                 }
             }
             return null;
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return FindGameObjectWithTag(tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject[] all = FindGameObjectsWithTag(tag);
-            return all.Length > 0 ? all[0] : null;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            foreach (GameObject go in EngineLoop.Objects())
-            {
-                if (go.tag == tag && go.activeInHierarchy)
-                {
-                    list.Add(go);
-                }
-            }
-            return list.ToArray();
         }
 
         internal GameObject CloneTree(Dictionary<Object, Object> map, Transform parent)

@@ -19,13 +19,6 @@ namespace UnityEngine
             set { m_name = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
-        public int GetInstanceID()
-        {
-            return m_id;
-        }
-
         // A destroyed object compares equal to null, as in the engine.
         internal static bool IsNull(Object o)
         {
@@ -207,16 +200,5 @@ namespace UnityEngine
         {
             return new List<Object>(EngineLoop.AllActive(typeof(T))).ConvertAll(o => (T)o).ToArray();
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSave = 4,
-        NotEditable = 8,
-        HideAndDontSave = 13
     }
 }

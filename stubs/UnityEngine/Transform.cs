@@ -25,16 +25,6 @@ namespace UnityEngine
             set { SetParentInternal(value); }
         }
 
-        public void SetParent(Transform p)
-        {
-            SetParentInternal(p);
-        }
-
-        public void SetParent(Transform p, bool worldPositionStays)
-        {
-            SetParentInternal(p);
-        }
-
         internal void SetParentInternal(Transform p)
         {
             if (ReferenceEquals(m_parent, p))
@@ -113,18 +103,6 @@ namespace UnityEngine
             return Find(name);
         }
 
-        public bool IsChildOf(Transform parent)
-        {
-            for (Transform t = this; t != null; t = t.m_parent)
-            {
-                if (ReferenceEquals(t, parent))
-                {
-                    return true;
-                }
-            }
-            return false;
-        }
-
         public void DetachChildren()
         {
             foreach (Transform c in m_children.ToArray())
@@ -172,16 +150,6 @@ namespace UnityEngine
             get { return localRotation * Vector3.forward; }
         }
 
-        public Vector3 right
-        {
-            get { return localRotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return localRotation * Vector3.up; }
-        }
-
         public void Translate(Vector3 translation)
         {
             localPosition += translation;
@@ -207,14 +175,6 @@ namespace UnityEngine
             Rotate(new Vector3(x, y, z));
         }
 
-        public void LookAt(Transform target)
-        {
-        }
-
-        public void LookAt(Vector3 worldPosition)
-        {
-        }
-
         public Vector3 TransformPoint(Vector3 p)
         {
             return position + p;
@@ -223,11 +183,6 @@ namespace UnityEngine
         public Vector3 InverseTransformPoint(Vector3 p)
         {
             return p - position;
-        }
-
-        public Vector3 TransformDirection(Vector3 d)
-        {
-            return d;
         }
     }
 

@@ -17,7 +17,6 @@ namespace UnityEngine
 
         public WWW(string url)
         {
-            this.url = url;
             m_task = Task.Run(() => Fetch(url));
         }
 
@@ -52,8 +51,6 @@ namespace UnityEngine
                 m_error = e.Message;
             }
         }
-
-        public string url { get; private set; }
 
         public bool isDone
         {

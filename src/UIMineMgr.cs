@@ -122,7 +122,7 @@ public class UIMineMgr : MonoBehaviour {
 
     void Last() {
         if (mCurMineData == null) {
-            mCurMineData = sCurMineList[sCurMineList.Count - 2];
+            mCurMineData = sCurMineList[sCurMineList.Count - 1];
             return;
         }
 

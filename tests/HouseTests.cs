@@ -229,7 +229,7 @@ public class HouseTests
     {
         GameServer.Player player = Enter(m => { });
         Assert.Equal(2, Mansion.Main.TaskList.Count);
-        Servers.Game.Count(player, StatisticsData.INFO_TYPE.招募);
+        CharacterMsg.Instance().SubmitGetRecruit(1);
         Engine.Until(() => Mansion.Main.TaskList[0].completeFlag == 1, "the task list update");
         UIMainHouse house = View<UIMainHouse>("MainHouse");
         house.TipTask = new GameObject("TipTask");
@@ -262,12 +262,12 @@ public class HouseTests
     }
 
     [Fact]
-    public void StatisticsLabelFollowsTheServersCounter()
+    public void StatisticsLabelFollowsTheRecruitCount()
     {
         GameServer.Player player = Enter(m => { });
         UIStatisticsData stats = View<UIStatisticsData>("Statistics");
         stats.LbRecruitNum = View<UILabel>("Recruits");
-        Servers.Game.Count(player, StatisticsData.INFO_TYPE.招募, 2);
-        Engine.Until(() => stats.LbRecruitNum.text == "2", "the statistics update");
+        CharacterMsg.Instance().SubmitGetRecruit10(1);
+        Engine.Until(() => stats.LbRecruitNum.text == "10", "the statistics update");
     }
 }

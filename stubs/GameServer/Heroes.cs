@@ -630,6 +630,7 @@ namespace GameServer
         void Recruit(Session session, MxNwkPacket request, MxNwkPacket reply)
         {
             string name = Draw(session.Player.Mansion, out ushort souls);
+            Count(session.Player, StatisticsData.INFO_TYPE.招募);
             reply.Write(name);
             reply.Write(souls);
             if (souls == 0)
@@ -651,6 +652,7 @@ namespace GameServer
             {
                 Pay(mansion, 0, (ulong)Tables.Settings.Recruit10Gold);
             }
+            Count(session.Player, StatisticsData.INFO_TYPE.招募, 10);
             reply.Write(mansion.money);
             reply.Write(mansion.gold);
             reply.Write(index);

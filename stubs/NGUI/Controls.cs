@@ -150,32 +150,18 @@ public class UICheckbox : MonoBehaviour
     }
 }
 
-/// <summary>A text input: it keeps its text (shown by its label, if it has one) and whether it is selected.</summary>
+/// <summary>A text input: it keeps its text and whether it is selected.</summary>
 public class UIInput : MonoBehaviour
 {
-    public UILabel label;
-
     string mText = "";
-    bool mSelected;
 
     public string text
     {
         get { return mText; }
-        set
-        {
-            mText = value ?? "";
-            if (label != null)
-            {
-                label.text = mText;
-            }
-        }
+        set { mText = value ?? ""; }
     }
 
-    public bool selected
-    {
-        get { return mSelected; }
-        set { mSelected = value; }
-    }
+    public bool selected { get; set; }
 }
 
 /// <summary>

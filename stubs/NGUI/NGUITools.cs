@@ -87,43 +87,6 @@ public static class NGUITools
         }
         return null;
     }
-
-    /// <summary>A new empty object under parent, on the parent's layer.</summary>
-    public static GameObject AddChild(GameObject parent)
-    {
-        var go = new GameObject();
-        if (parent != null)
-        {
-            go.transform.parent = parent.transform;
-            go.layer = parent.layer;
-        }
-        return go;
-    }
-
-    /// <summary>A copy of prefab under parent, on the parent's layer, at the parent's origin with
-    /// no rotation and a scale of one.</summary>
-    public static GameObject AddChild(GameObject parent, GameObject prefab)
-    {
-        GameObject go = (GameObject)Object.Instantiate(prefab);
-        if (parent != null)
-        {
-            Transform t = go.transform;
-            t.parent = parent.transform;
-            t.localPosition = Vector3.zero;
-            t.localRotation = Quaternion.identity;
-            t.localScale = Vector3.one;
-            go.layer = parent.layer;
-        }
-        return go;
-    }
-
-    public static void SetActive(GameObject go, bool state)
-    {
-        if (go != null)
-        {
-            go.SetActive(state);
-        }
-    }
 }
 
 /// <summary>A list over an array: buffer holds the items, the first size of them are in use.</summary>

@@ -121,26 +121,6 @@ public abstract class UITweener : MonoBehaviour
         Sample(mFactor);
     }
 
-    /// <summary>Gets or adds the tween on the object and starts it forward from 0, once, over
-    /// duration, with no receiver.</summary>
-    public static T Begin<T>(GameObject go, float duration) where T : UITweener
-    {
-        T comp = go.GetComponent<T>();
-        if (comp == null)
-        {
-            comp = go.AddComponent<T>();
-        }
-        comp.mStarted = false;
-        comp.mFactor = 0f;
-        comp.mDirection = 1f;
-        comp.style = Style.Once;
-        comp.duration = duration;
-        comp.eventReceiver = null;
-        comp.callWhenFinished = null;
-        comp.enabled = true;
-        return comp;
-    }
-
     /// <summary>Ends a tween of no duration at once: it takes its end value and stops.</summary>
     protected void FinishAtOnce()
     {
@@ -162,16 +142,6 @@ public class TweenPosition : UITweener
     {
         transform.localPosition = from + (to - from) * factor;
     }
-
-    /// <summary>Moves the object from where it is to pos, over duration.</summary>
-    public static TweenPosition Begin(GameObject go, float duration, Vector3 pos)
-    {
-        TweenPosition comp = Begin<TweenPosition>(go, duration);
-        comp.from = go.transform.localPosition;
-        comp.to = pos;
-        comp.FinishAtOnce();
-        return comp;
-    }
 }
 
 /// <summary>Scales the local scale.</summary>
@@ -183,16 +153,6 @@ public class TweenScale : UITweener
     protected override void OnUpdate(float factor)
     {
         transform.localScale = from + (to - from) * factor;
-    }
-
-    /// <summary>Scales the object from its scale to scale, over duration.</summary>
-    public static TweenScale Begin(GameObject go, float duration, Vector3 scale)
-    {
-        TweenScale comp = Begin<TweenScale>(go, duration);
-        comp.from = go.transform.localScale;
-        comp.to = scale;
-        comp.FinishAtOnce();
-        return comp;
     }
 }
 
@@ -217,18 +177,6 @@ public class TweenAlpha : UITweener
             p.alpha = a;
         }
     }
-
-    /// <summary>Fades the object's widget (or panel) from its alpha to alpha, over duration.</summary>
-    public static TweenAlpha Begin(GameObject go, float duration, float alpha)
-    {
-        TweenAlpha comp = Begin<TweenAlpha>(go, duration);
-        UIWidget w = go.GetComponent<UIWidget>();
-        UIPanel p = go.GetComponent<UIPanel>();
-        comp.from = w != null ? w.alpha : (p != null ? p.alpha : 1f);
-        comp.to = alpha;
-        comp.FinishAtOnce();
-        return comp;
-    }
 }
 
 /// <summary>Changes the colour of the widget on the object.</summary>
@@ -248,16 +196,5 @@ public class TweenColor : UITweener
                 from.b + (to.b - from.b) * factor,
                 from.a + (to.a - from.a) * factor);
         }
-    }
-
-    /// <summary>Changes the object's widget colour from its colour to color, over duration.</summary>
-    public static TweenColor Begin(GameObject go, float duration, Color color)
-    {
-        TweenColor comp = Begin<TweenColor>(go, duration);
-        UIWidget w = go.GetComponent<UIWidget>();
-        comp.from = w != null ? w.color : Color.white;
-        comp.to = color;
-        comp.FinishAtOnce();
-        return comp;
     }
 }

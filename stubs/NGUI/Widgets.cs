@@ -195,20 +195,10 @@ public class UIRoot : MonoBehaviour
 {
 }
 
-/// <summary>
-/// Plays the sprites of its atlas whose names begin with namePrefix, in name order, at
-/// framesPerSecond; without loop it stops on the last frame and isPlaying turns false.
-/// </summary>
+/// <summary>A sprite animation: its frames are art, which is not here, so a play ends on the frame
+/// after it starts; Reset plays it again.</summary>
 public class UISpriteAnimation : MonoBehaviour
 {
-    public int framesPerSecond = 30;
-    public string namePrefix = "";
-    public bool loop = true;
-
-    UISprite mSprite;
-    readonly List<string> mFrames = new List<string>();
-    float mDelta;
-    int mIndex;
     bool mActive = true;
 
     public bool isPlaying
@@ -216,79 +206,14 @@ public class UISpriteAnimation : MonoBehaviour
         get { return mActive; }
     }
 
-    void Start()
-    {
-        RebuildFrames();
-    }
-
     void Update()
     {
-        if (!mActive)
-        {
-            return;
-        }
-        if (mFrames.Count < 2)
-        {
-            // A single frame (or none) has nothing to step through: it ends at once unless it loops.
-            if (!loop)
-            {
-                mActive = false;
-            }
-            return;
-        }
-        if (framesPerSecond <= 0)
-        {
-            return;
-        }
-        mDelta += Time.deltaTime;
-        float rate = 1f / framesPerSecond;
-        while (mActive && mDelta >= rate)
-        {
-            mDelta -= rate;
-            if (++mIndex >= mFrames.Count)
-            {
-                mIndex = 0;
-                if (!loop)
-                {
-                    mIndex = mFrames.Count - 1;
-                    mActive = false;
-                }
-            }
-            if (mSprite != null)
-            {
-                mSprite.spriteName = mFrames[mIndex];
-            }
-        }
+        mActive = false;
     }
 
     /// <summary>Starts again from the first frame.</summary>
     public void Reset()
     {
-        RebuildFrames();
         mActive = true;
-        mIndex = 0;
-        mDelta = 0f;
-        if (mSprite != null && mFrames.Count > 0)
-        {
-            mSprite.spriteName = mFrames[0];
-        }
-    }
-
-    void RebuildFrames()
-    {
-        mSprite = GetComponent<UISprite>();
-        mFrames.Clear();
-        if (mSprite != null && mSprite.atlas != null)
-        {
-            foreach (UIAtlas.Sprite s in mSprite.atlas.spriteList)
-            {
-                if (string.IsNullOrEmpty(namePrefix) || s.name.StartsWith(namePrefix))
-                {
-                    mFrames.Add(s.name);
-                }
-            }
-            mFrames.Sort(string.CompareOrdinal);
-        }
-        mIndex = 0;
     }
 }

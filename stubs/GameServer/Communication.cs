@@ -3,8 +3,6 @@
 // and chat pass between the players it keeps; the records come from Data/Communication.json.
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.Text.Json;
 using MxNetwork;
 
 namespace GameServer
@@ -90,8 +88,7 @@ namespace GameServer
         public SignInRecord[] SignInAchievements { get; set; }
         public string SignInAllDays { get; set; }
 
-        public static readonly CommunicationData Records = JsonSerializer.Deserialize<CommunicationData>(
-            File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", "Communication.json")));
+        public static readonly CommunicationData Records = DataFiles.Load<CommunicationData>("Communication.json");
     }
 
     public partial class Server

@@ -2,10 +2,7 @@
 // Data/Tables.json, and the hero and item requests of CharacterMsg.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
-using System.Text.Json.Serialization;
 using MxNetwork;
 
 namespace GameServer
@@ -88,10 +85,7 @@ namespace GameServer
 
         static Tables()
         {
-            JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true };
-            options.Converters.Add(new JsonStringEnumConverter());
-            options.Converters.Add(new ByteArrayConverter());
-            DataFile file = JsonSerializer.Deserialize<DataFile>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", "Tables.json")), options);
+            DataFile file = DataFiles.Load<DataFile>("Tables.json");
             Settings = file.Settings;
             Skills = file.Skills.ToDictionary(r => r.Name, r => Equip(r));
             Weapons = file.Weapons.ToDictionary(r => r.Name, r => Item(new BaseItem(), r));
@@ -121,20 +115,6 @@ namespace GameServer
                 s.materialItems.AddRange(r.Materials.Select(m => new SynthesisData.MaterialInfo { item = m.Key, count = m.Value }));
                 return s;
             }).ToList();
-        }
-
-        /// <summary>Reads a byte array as a list of numbers, as the data file writes it.</summary>
-        class ByteArrayConverter : JsonConverter<byte[]>
-        {
-            public override byte[] Read(ref Utf8JsonReader reader, Type typeToConvert, JsonSerializerOptions options)
-            {
-                return JsonSerializer.Deserialize<int[]>(ref reader).Select(v => (byte)v).ToArray();
-            }
-
-            public override void Write(Utf8JsonWriter writer, byte[] value, JsonSerializerOptions options)
-            {
-                JsonSerializer.Serialize(writer, value.Select(v => (int)v).ToArray());
-            }
         }
 
         static T Item<T>(T item, ItemRecord r) where T : BaseItem

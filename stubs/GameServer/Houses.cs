@@ -2,10 +2,8 @@
 // prison, defence data, mines, VIP, tasks and statistics (the houses half of CharacterMsg).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text.Json;
-using System.Text.Json.Serialization;
 using MxNetwork;
 
 namespace GameServer
@@ -25,15 +23,12 @@ namespace GameServer
         public byte VipLevels;
         public List<TaskData> Tasks;
 
-        static readonly JsonSerializerOptions Options = new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } };
-
-        public static readonly HouseRecords Data = JsonSerializer.Deserialize<HouseRecords>(
-            File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", "Houses.json")), Options);
+        public static readonly HouseRecords Data = DataFiles.Load<HouseRecords>("Houses.json");
 
         /// <summary>A copy of a record, so that a player's state never changes the data.</summary>
         public static T Copy<T>(T record)
         {
-            return JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(record, Options), Options);
+            return JsonSerializer.Deserialize<T>(JsonSerializer.Serialize(record, DataFiles.Options), DataFiles.Options);
         }
     }
 

@@ -3,10 +3,7 @@
 // with real money stays unpaid: nothing here marks a payment as paid.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
-using System.Text.Json.Serialization;
 using MxNetwork;
 
 namespace GameServer
@@ -30,9 +27,7 @@ namespace GameServer
         public List<TurntableData.RewardInfo> Turntable;
         public Shop<StoreDataRMB> Payment;
 
-        public static readonly StoreRecords Data = JsonSerializer.Deserialize<StoreRecords>(
-            File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", "Store.json")),
-            new JsonSerializerOptions { IncludeFields = true, Converters = { new JsonStringEnumConverter() } });
+        public static readonly StoreRecords Data = DataFiles.Load<StoreRecords>("Store.json");
     }
 
     public partial class Player

@@ -3,9 +3,7 @@
 // phase, with the records of Data/Maps.json.
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using MxNetwork;
 
 namespace GameServer
@@ -63,9 +61,7 @@ namespace GameServer
 
         static File Load()
         {
-            JsonSerializerOptions options = new JsonSerializerOptions { IncludeFields = true, PropertyNameCaseInsensitive = true };
-            options.Converters.Add(new BytesConverter());
-            File file = JsonSerializer.Deserialize<File>(System.IO.File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", "Maps.json")), options);
+            File file = DataFiles.Load<File>("Maps.json");
             foreach (MapRecord map in file.Maps)
             {
                 for (int i = 0; i < map.Levels.Count; i++)
@@ -74,20 +70,6 @@ namespace GameServer
                 }
             }
             return file;
-        }
-
-        /// <summary>Byte arrays as lists of numbers, not base64.</summary>
-        class BytesConverter : System.Text.Json.Serialization.JsonConverter<byte[]>
-        {
-            public override byte[] Read(ref Utf8JsonReader reader, Type type, JsonSerializerOptions options)
-            {
-                return JsonSerializer.Deserialize<int[]>(ref reader).Select(b => (byte)b).ToArray();
-            }
-
-            public override void Write(Utf8JsonWriter writer, byte[] value, JsonSerializerOptions options)
-            {
-                JsonSerializer.Serialize(writer, value.Select(b => (int)b).ToArray());
-            }
         }
 
         /// <summary>The map of a 1-based index, refused as locked when there is none.</summary>

@@ -3,9 +3,7 @@
 // records of Data/Pvp.json (mansions of no player, used where the server keeps no other player).
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text.Json;
 using MxNetwork;
 
 namespace GameServer
@@ -39,8 +37,7 @@ namespace GameServer
         public string RaceReward;
         public List<MansionRecord> Npcs;
 
-        public static readonly PvpRecords Data = JsonSerializer.Deserialize<PvpRecords>(
-            File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", "Pvp.json")), new JsonSerializerOptions { IncludeFields = true });
+        public static readonly PvpRecords Data = DataFiles.Load<PvpRecords>("Pvp.json");
     }
 
     public partial class Server

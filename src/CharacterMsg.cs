@@ -2144,8 +2144,8 @@ public class CharacterMsg
 	}
 	
 	/// <summary>
-	/// A newly equipped item starts at level 0 with the cost of level 1. One unit leaves the
-	/// inventory even when the hero is not found.
+	/// A newly equipped item starts at level 0 with the cost of level 1; an empty name empties the
+	/// slot. One unit leaves the inventory even when the hero is not found.
 	/// </summary>
 	private void OnParseJewelryChange(MxNetwork.MxNwkPacket pkt, MxNetwork.MxNwkPacket pkt_rq)
 	{
@@ -2159,7 +2159,12 @@ public class CharacterMsg
 		Mansion.Main.developRes = pkt.ReadInt32();
 		
 		InstCharacter ic = Mansion.Main.GetHero(heroName);
-		if(ic != null)
+		if(ic != null && equipName.Length == 0)
+		{
+			ic.instEquips[0] = null;
+			ic.LvUp(ic.Lv, BaseCharacter.CharacterList[ic.name]);
+		}
+		else if(ic != null)
 		{
 			if(ic.instEquips[0] == null)
 			{
@@ -2206,7 +2211,12 @@ public class CharacterMsg
 		Mansion.Main.developRes = pkt.ReadInt32();
 		
 		InstCharacter ic = Mansion.Main.GetHero(heroName);
-		if(ic != null)
+		if(ic != null && equipName.Length == 0)
+		{
+			ic.instEquips[1] = null;
+			ic.LvUp(ic.Lv, BaseCharacter.CharacterList[ic.name]);
+		}
+		else if(ic != null)
 		{
 			if(ic.instEquips[1] == null)
 			{
@@ -2253,7 +2263,12 @@ public class CharacterMsg
 		Mansion.Main.developRes = pkt.ReadInt32();
 		
 		InstCharacter ic = Mansion.Main.GetHero(heroName);
-		if(ic != null)
+		if(ic != null && equipName.Length == 0)
+		{
+			ic.instEquips[2] = null;
+			ic.LvUp(ic.Lv, BaseCharacter.CharacterList[ic.name]);
+		}
+		else if(ic != null)
 		{
 			if(ic.instEquips[2] == null)
 			{

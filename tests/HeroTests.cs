@@ -280,6 +280,36 @@ public class HeroTests
     }
 
     [Fact]
+    public void TakingOffEquipmentEmptiesTheSlots()
+    {
+        GameServer.Player player = Servers.LoggedIn("heroes-takeoff", m =>
+        {
+            Level5(m);
+            InstCharacter hero = m.GetHero("关羽");
+            hero.instEquips[0] = new InstItem { Item = GameServer.Tables.FindItem("玉佩"), ownerName = hero.name };
+            hero.instEquips[2] = new InstItem { Item = GameServer.Tables.FindItem("草鞋"), ownerName = hero.name };
+        });
+        InstCharacter guan = Mansion.Main.GetHero("关羽");
+        int life = guan.GetCurValue(BaseCharacter.ATTI_TYPE.生命);
+        UINpcHouse house = Screen<UINpcHouse>("NpcHouse");
+        house.NPC = Character(new GameObject("Npc"));
+        house.Jewelry = Screen<UIItem>("Jewelry");
+        house.Boots = Screen<UIItem>("Boots");
+        UINpcHouse.CurNpc = guan;
+        Engine.Frames(1);
+        var log = new System.IO.StringWriter();
+        System.Console.SetOut(log);
+        house.SendMessage("TakeOffJewelry");
+        house.SendMessage("TakeOffBoots");
+        Engine.Until(() => guan.instEquips[0] == null && guan.instEquips[2] == null, "the empty slots");
+        System.Console.SetOut(new System.IO.StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+        Assert.DoesNotContain("CharacterMsg", log.ToString());
+        Assert.Equal(life - 50, guan.GetCurValue(BaseCharacter.ATTI_TYPE.生命));
+        Assert.Null(player.Mansion.GetHero("关羽").instEquips[0]);
+        Assert.Null(player.Mansion.GetHero("关羽").instEquips[2]);
+    }
+
+    [Fact]
     public void SynthesisMakesTheTargetFromFragmentsAndMaterials()
     {
         GameServer.Player player = Servers.LoggedIn("heroes-synthesis", m => m.AddSynthesisItem("明珠碎片", 5));

@@ -8,12 +8,14 @@ using MxNetwork;
 
 namespace GameServer
 {
-    /// <summary>The records of Data/Houses.json: stove levels, mines, tasks and a few prices.</summary>
+    /// <summary>The records of Data/Houses.json: mansion and stove levels, mines, tasks and a few prices.</summary>
     public class HouseRecords
     {
         public ushort CompleteGold;
         public ulong HostSkillExp;
         public ulong MMLifeGold;
+        /// <summary>The mansion's levels from level 1: money is the exp that fills the level.</summary>
+        public List<Mansion.UpdateData> MansionLevels;
         public List<HouseDevice> Stoves;
         public byte MineLimitLv1;
         public byte MineLimitLv2;
@@ -121,8 +123,41 @@ namespace GameServer
             byte lv = session.Player.Mansion.lv;
             reply.Write((ushort)(Houses.CompleteGold * lv));
             Mansion.UpdateData.Read(MansionLevel(lv), ref reply);
-            reply.Write((byte)1);
-            Mansion.UpdateData.Read(MansionLevel((byte)(lv + 1)), ref reply);
+            bool next = lv < Houses.MansionLevels.Count;
+            reply.Write((byte)(next ? 1 : 0));
+            if (next)
+            {
+                Mansion.UpdateData.Read(MansionLevel((byte)(lv + 1)), ref reply);
+            }
+        }
+
+        /// <summary>Adds exp to the mansion and tells it: a full bar raises the level (up to the last
+        /// of the table), and the push then carries the level reached, once as the mansion's new data
+        /// and once as the data that was the next level's, and the stamina.</summary>
+        void AddMansionExp(Session session, uint exp)
+        {
+            Mansion mansion = session.Player.Mansion;
+            mansion.exp += exp;
+            bool lvUp = mansion.exp >= mansion.expMax && mansion.lv < Houses.MansionLevels.Count;
+            if (lvUp)
+            {
+                mansion.exp -= mansion.expMax;
+                mansion.LvUp(MansionLevel((byte)(mansion.lv + 1)));
+            }
+            Push(session, PACKET_DEFINE._1050_ADD_DIGNITARY, m =>
+            {
+                m.Write(exp);
+                m.Write(mansion.exp);
+                m.Write((byte)(lvUp ? 1 : 0));
+                if (lvUp)
+                {
+                    m.Write(mansion.lv);
+                    Mansion.UpdateData.Read(MansionLevel(mansion.lv), ref m);
+                    m.Write((byte)1);
+                    Mansion.UpdateData.Read(MansionLevel(mansion.lv), ref m);
+                    m.Write(mansion.actionData.curNum);
+                }
+            });
         }
 
         /// <summary>Souls feed a host skill: each gives experience, and a full bar raises its level.</summary>

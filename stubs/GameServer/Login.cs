@@ -147,15 +147,10 @@ namespace GameServer
             PushTasks(session);
         }
 
-        /// <summary>The data of a mansion level: the next level costs a thousand a level.</summary>
+        /// <summary>The data of a mansion level, from the level table of Data/Houses.json.</summary>
         static Mansion.UpdateData MansionLevel(byte lv)
         {
-            Mansion.UpdateData data = new Mansion.UpdateData();
-            data.lv = lv;
-            data.money = (uint)(lv * 1000);
-            data.heroCount = (byte)(lv + 4);
-            data.mmCount = (byte)(lv + 1);
-            return data;
+            return Houses.MansionLevels[lv - 1];
         }
 
         /// <summary>A player with a mansion, as if it had logged in and created it.</summary>

@@ -23,7 +23,7 @@ namespace GameServer
     {
         public class LevelRecord : LevelData
         {
-            public uint Money;
+            public uint Money, Exp;
         }
 
         public class MapRecord

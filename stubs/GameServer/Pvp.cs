@@ -210,8 +210,8 @@ namespace GameServer
             FightReport.Read(report, ref reply);
         }
 
-        /// <summary>A won PvE floor: the next floor's stage, or on the last floor the level's money, its
-        /// mark, and the progress moved to the next level when this was the furthest one.</summary>
+        /// <summary>A won PvE floor: the next floor's stage, or on the last floor the level's money and
+        /// mansion exp, its mark, and the progress moved to the next level when this was the furthest one.</summary>
         void PveOver(Session session, MxNwkPacket request, MxNwkPacket reply)
         {
             Mansion mansion = session.Player.Mansion;
@@ -242,6 +242,7 @@ namespace GameServer
             report.money = level.Money;
             report.DoFightMark(result.Mark);
             mansion.money += level.Money;
+            AddMansionExp(session, level.Exp);
             info.AddFightMarkInfo(map, hero, new Mansion.PvEStageInfo.FightMarkInfo { level = node, mark = report.mark });
             if (!hero && map == info.map && node == info.level && node < Maps.Map(map).Levels.Count)
             {

@@ -19,6 +19,7 @@ public static class Scenes
         boot.AddComponent<UILoading>();
         UIShowMsgError error = boot.AddComponent<UIShowMsgError>();
         error.MsgBox = MessageBox();
+        error.MsgMansion = MansionUpdate();
         boot.AddComponent<UIPrepareGame>();
         boot.AddComponent<UIPrimerMgr>();
         UIStory story = Child(boot, "Story").AddComponent<UIStory>();
@@ -47,6 +48,21 @@ public static class Scenes
         box.GetComponent<SelfDestory>().enabled = false;
         box.AddComponent<Msgbx>().Msg = Label(box, "Msg");
         return box;
+    }
+
+    /// <summary>The mansion's level-up popup: the last level's data and the level reached.</summary>
+    static GameObject MansionUpdate()
+    {
+        GameObject popup = EngineLoop.Prefab("MsgMansion");
+        foreach (bool last in new[] { true, false })
+        {
+            UIMansionUpdate view = Child(popup, last ? "Last" : "Reached").AddComponent<UIMansionUpdate>();
+            view.ShowCurLvData = last;
+            view.LbLv = Label(view.gameObject, "LbLv");
+            view.LbHeroCount = Label(view.gameObject, "LbHeroCount");
+            view.LbMMCount = Label(view.gameObject, "LbMMCount");
+        }
+        return popup;
     }
 
     static GameObject Child(GameObject parent, string name)

@@ -67,6 +67,8 @@ public class UIMansionUpdate : MonoBehaviour
 
 	// Use this for initialization
 	void Start () {
+        if (!ShowCurLvData && UpdateLvData == null)
+            CharacterMsg.Instance().SubmitGetMansionUpdateData();
 	}
 	
 	// Update is called once per frame

@@ -74,7 +74,7 @@ public class HouseTests
         update.ShowCurLvData = false;
         update.LbLv = View<UILabel>("NextLv");
         update.UICurHostSkill = View<UIItem>("CurSkill");
-        CharacterMsg.Instance().SubmitGetMansionUpdateData();
+        UIMansionUpdate.Reset();
         Engine.Until(() => update.LbLv.text == "2", "the next level");
 
         UIItem skill = View<UIItem>("Skill");
@@ -84,6 +84,21 @@ public class HouseTests
         update.gameObject.SendMessage("SetHostSkill");
         Engine.Until(() => Mansion.Main.curHostSkill == "天雷", "the selected host skill");
         Assert.Equal("天雷", player.Mansion.curHostSkill);
+    }
+
+    [Fact]
+    public void WonPveLevelRaisesTheMansionAndShowsTheLevelUp()
+    {
+        GameServer.Player player = Enter(m => m.exp = m.expMax - GameServer.Maps.Level(1, 1).Exp);
+        // The battle scene's room, which the end of the battle is told to.
+        View<Room>("Room");
+        FightMsg.Instance().SubmitPVEOver(1, 1, 1, true, new FightResult());
+        Engine.Until(() => Mansion.Main.lv == 2, "the level-up");
+        Assert.Equal(new uint[] { 0, 2000 }, new[] { Mansion.Main.exp, Mansion.Main.expMax });
+        Assert.Equal(new uint[] { 2, 0, 2000 }, new[] { player.Mansion.lv, player.Mansion.exp, player.Mansion.expMax });
+        Engine.Frames(1);
+        UIMansionUpdate[] popup = UIShowMsgError.Instance.GetComponentsInChildren<UIMansionUpdate>();
+        Assert.Equal(new[] { "1", "5", "2", "2", "6", "3" }, new[] { popup[0].LbLv.text, popup[0].LbHeroCount.text, popup[0].LbMMCount.text, popup[1].LbLv.text, popup[1].LbHeroCount.text, popup[1].LbMMCount.text });
     }
 
     [Fact]

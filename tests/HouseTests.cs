@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -54,11 +55,14 @@ public class HouseTests
         Assert.Equal(2, Mansion.Main.corpsData.MemberInfos[0].Index);
         Assert.Equal("关羽", player.Mansion.corpsData.MemberInfos[0].HeroName);
 
-        UIItem form = View<UIItem>("Form");
-        form.baseItem = new BaseItem { name = "锋矢阵", itemType = BaseItem.ITEM_TYPE.阵型 };
-        form.gameObject.SendMessage("Select");
-        Engine.Until(() => Mansion.Main.corpsData.RaceFormName == "锋矢阵", "the race formation");
-        Assert.Equal("锋矢阵", player.Mansion.corpsData.RaceFormName);
+        UIItemList forms = View<UIItemList>("RaceForms");
+        forms.ItemType = BaseItem.ITEM_TYPE.阵型;
+        forms.Grid = View<UIGrid>("Grid");
+        forms.PrefabItem = EngineLoop.Prefab("Item").AddComponent<UIItem>();
+        Engine.Until(() => forms.Grid.transform.childCount == 2, "the race formation list");
+        forms.Grid.GetComponentsInChildren<UIItem>().First(i => i.baseItem.name == "雁行阵").gameObject.SendMessage("Select");
+        Engine.Until(() => Mansion.Main.corpsData.RaceFormName == "雁行阵", "the race formation");
+        Assert.Equal("雁行阵", player.Mansion.corpsData.RaceFormName);
     }
 
     static InstItem HostSkill(string name)

@@ -1,5 +1,5 @@
-// Stand-in for the game server: the static tables (heroes, monsters, guards, items) from
-// Data/Tables.json, and the hero and item requests of CharacterMsg.
+// Stand-in for the game server: the static tables (heroes, monsters, guards, items, race forms)
+// from Data/Tables.json, and the hero and item requests of CharacterMsg.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -71,6 +71,7 @@ namespace GameServer
             public SettingsRecord Settings;
             public List<ItemRecord> Skills, Weapons, Gear, Jewelry, Amulets, Boots, Souls, Synthesis, Others;
             public List<CharacterRecord> Heroes, Monsters, Guards, Servants;
+            public List<RaceForm> RaceForms;
         }
 
         public static readonly SettingsRecord Settings;
@@ -82,6 +83,7 @@ namespace GameServer
         public static readonly List<BaseItem> Jewelry, Amulets, Boots, Others;
         public static readonly List<HeroSoul> Souls;
         public static readonly List<SynthesisData> Synthesis;
+        public static readonly List<RaceForm> RaceForms;
 
         static Tables()
         {
@@ -99,6 +101,7 @@ namespace GameServer
             Amulets = file.Amulets.Select(r => Item(new BaseItem(), r)).ToList();
             Boots = file.Boots.Select(r => Item(new BaseItem(), r)).ToList();
             Others = file.Others.Select(r => Item(new BaseItem(), r)).ToList();
+            RaceForms = file.RaceForms;
             Souls = file.Souls.Select(r => Item(new HeroSoul
             {
                 dropMap = string.Empty,
@@ -701,7 +704,7 @@ namespace GameServer
             pkt.Write((byte)0);
             WriteList(Tables.Souls, pkt, (soul, p) => HeroSoul.Read(soul, ref p));
             pkt.Write((byte)0);
-            pkt.Write((byte)0);
+            WriteList(Tables.RaceForms, pkt, (form, p) => RaceForm.Read(form, ref p));
             WriteItems(Tables.Jewelry, pkt);
             WriteItems(Tables.Amulets, pkt);
             WriteItems(Tables.Boots, pkt);

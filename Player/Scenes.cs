@@ -83,6 +83,7 @@ public static class Scenes
         UIServerList list = root.AddComponent<UIServerList>();
         list.PreObject = item.GetComponent<UIServerData>();
         list.Grid = Child(root, "Grid").AddComponent<UIGrid>();
+        list.LbTipMsg = Label(root, "TipMsg");
 
         GameObject join = Child(root, "JoinGM");
         BtnJoinGM btn = join.AddComponent<BtnJoinGM>();

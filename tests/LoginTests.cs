@@ -12,7 +12,7 @@ public class LoginTests
         Servers.Boot();
         Assert.Equal("denglu", Application.loadedLevelName);
         Assert.Equal("更新完成", LoadAsssets.Instance().Lb_state.text);
-        Assert.Contains("Version=\"" + GameServer.UpdateServer.Version + "\"", File.ReadAllText(Application.dataPath + "/StreamingAssets/config.xml"));
+        Assert.Contains("Version=\"2\"", File.ReadAllText(Application.dataPath + "/StreamingAssets/config.xml"));
     }
 
     [Fact]
@@ -26,6 +26,29 @@ public class LoginTests
         Servers.Login("known");
         Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
         Assert.Equal("主公", Mansion.Main.name);
+    }
+
+    [Fact]
+    public void StoppedServerShowsItsMessageAndIsNotJoined()
+    {
+        string list = Path.GetTempFileName();
+        File.WriteAllText(list, Servers.Update.ServerList.Replace("IsStop=\"false\" Msg=\"\"", "IsStop=\"true\" Msg=\"维护中\""));
+        Servers.Update.ServerListFile = list;
+        Application.platform = RuntimePlatform.OSXEditor;
+        try
+        {
+            Servers.Boot();
+            Engine.Until(() => UIServerList.Instance.Grid.transform.childCount == 1, "the server list");
+            UIServerList.sServerIP = null;
+            Servers.Login("stopped");
+            Assert.Equal("维护中", GameObject.Find("TipMsg").GetComponent<UILabel>().text);
+            Assert.Null(UIServerList.sServerIP);
+        }
+        finally
+        {
+            Servers.Update.ServerListFile = "server.xml";
+            Application.platform = RuntimePlatform.WindowsEditor;
+        }
     }
 
     [Fact]

@@ -9,6 +9,7 @@ static class Servers
 {
     public static readonly int GamePort = FreePort();
     public static readonly GameServer.Server Game = Start();
+    public static GameServer.UpdateServer Update;
 
     public static int FreePort()
     {
@@ -24,7 +25,8 @@ static class Servers
         var game = new GameServer.Server();
         game.Start("127.0.0.1", GamePort);
         int updatePort = FreePort();
-        new GameServer.UpdateServer("127.0.0.1", GamePort).Start(updatePort);
+        Update = new GameServer.UpdateServer("127.0.0.1", GamePort);
+        Update.Start(updatePort);
         LoadAsssets.UpdateServerAddress = "http://127.0.0.1:" + updatePort + "/";
         return game;
     }

@@ -20,7 +20,13 @@ namespace GameServer
 
         public static T Load<T>(string file)
         {
-            return JsonSerializer.Deserialize<T>(File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", file)), Options);
+            return JsonSerializer.Deserialize<T>(Text(file), Options);
+        }
+
+        /// <summary>A file of GameServerData/, or the file itself if given a full path.</summary>
+        public static string Text(string file)
+        {
+            return File.ReadAllText(Path.Combine(AppContext.BaseDirectory, "GameServerData", file));
         }
 
         /// <summary>Reads a byte array as a list of numbers, as the data files write it.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the update server: serves, under any platform folder, the version config
-// (config.assetbundle), the server list (server.assetbundle) naming the game server stand-in,
-// and a blank placeholder bundle for each resource that the config lists.
+// (config.assetbundle, from Data/config.xml), the server list (server.assetbundle, from
+// Data/server.xml, naming the game server stand-in), and a blank placeholder bundle for each
+// resource that the config lists.
 using System;
 using System.Net;
 using System.Text;
@@ -10,9 +11,6 @@ namespace GameServer
 {
     public class UpdateServer
     {
-        /// <summary>The version of the resources on this server.</summary>
-        public const int Version = 2;
-
         readonly string m_gameIp;
         readonly int m_gamePort;
         readonly HttpListener m_listener = new HttpListener();
@@ -23,24 +21,23 @@ namespace GameServer
             m_gamePort = gamePort;
         }
 
+        /// <summary>The server list's file, read at each request: a name in GameServerData/ or a full path.</summary>
+        public string ServerListFile = "server.xml";
+
         public string Config
         {
             get
             {
-                return "<Root><Version Version=\"" + Version + "\"/>"
-                    + "<Resource Name=\"ui\" Type=\"UI\" Size=\"1\" Version=\"" + Version + "\"/></Root>";
+                return DataFiles.Text("config.xml");
             }
         }
 
+        /// <summary>The server list, with the game server's address for {IP} and {PORT}.</summary>
         public string ServerList
         {
             get
             {
-                return "<Root><Recommend Name=\"local\"/>"
-                    + "<Server ID=\"10001\" Name=\"local\" IsNew=\"true\" IsHot=\"false\">"
-                    + "<Address IP=\"" + m_gameIp + "\" Port=\"" + m_gamePort + "\"/>"
-                    + "<RunState IsStop=\"false\" Msg=\"\"/>"
-                    + "<Version Ver=\"0.0.0\" TipMsg=\"\"/></Server></Root>";
+                return DataFiles.Text(ServerListFile).Replace("{IP}", m_gameIp).Replace("{PORT}", m_gamePort.ToString());
             }
         }
 

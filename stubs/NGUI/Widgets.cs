@@ -1,5 +1,6 @@
 // Stand-in for the NGUI widget kit: the widgets (labels, sprites, textures), the atlas that names
-// the sprites, the panel and the root. Nothing is drawn; each widget keeps what is set on it.
+// the sprites, the panel and the root. Nothing is drawn; each widget keeps what is set on it, and
+// a label prints its new text on standard output as "NAME: text".
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -61,6 +62,7 @@ public class UILabel : UIWidget
             {
                 mText = v;
                 mChanged = true;
+                System.Console.WriteLine(name + ": " + v);
             }
         }
     }

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine: Application (platform, data paths, level loads) and Time.
 // The platform and the data paths are settings: UNITY_PLATFORM, UNITY_DATA_PATH and
-// UNITY_PERSISTENT_DATA_PATH in the environment, or set by the start and the tests.
+// UNITY_PERSISTENT_DATA_PATH in the environment, or set by the start and the tests. A level
+// load prints the level's name on standard output.
 using System;
 using System.IO;
 
@@ -66,6 +67,7 @@ namespace UnityEngine
             }
             s_pendingLevel = null;
             loadedLevelName = name;
+            Console.WriteLine(name);
             EngineLoop.ClearLevel(name);
             if (s_pendingOperation != null)
             {

@@ -1,7 +1,7 @@
 // The start: does the engine's part that the unwritten scenes and prefabs would do. It makes
 // the boot object with the real classes, and the objects of the login and character-creation
-// scenes when the code loads them, setting only the fields that their code reads. Other scenes
-// load empty.
+// scenes when the code loads them, setting only the fields that their code reads, and the
+// message box that Resources.Load("MessageBox") gives. Other scenes load empty.
 using UnityEngine;
 
 public static class Scenes
@@ -45,7 +45,16 @@ public static class Scenes
         GameObject box = EngineLoop.Prefab("MsgBox");
         box.AddComponent<SelfDestory>().liveTime = 3f;
         box.GetComponent<SelfDestory>().enabled = false;
-        box.AddComponent<Msgbx>().Msg = Label(box, "Msg");
+        Msgbx msgbx = box.AddComponent<Msgbx>();
+        msgbx.Msg = Label(box, "Msg");
+        msgbx.Title = Label(box, "Title");
+        msgbx.BtnCmLabel = Label(box, "Cost").gameObject;
+        msgbx.BtnCmLabel.AddComponent<ShowValue>();
+        msgbx.BtnCmSprite = Child(box, "CostIcon");
+        msgbx.BtnCmSprite.AddComponent<UISprite>();
+        msgbx.BtnComfirm = Child(box, "Confirm");
+        msgbx.BtnComfirm.AddComponent<BtnMsgConfirm>();
+        EngineLoop.Resource("MessageBox", box);
         return box;
     }
 

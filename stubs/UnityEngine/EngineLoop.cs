@@ -15,6 +15,7 @@ namespace UnityEngine
         static readonly List<KeyValuePair<Object, float>> s_destroys = new List<KeyValuePair<Object, float>>();
         static readonly Dictionary<string, Type> s_types = new Dictionary<string, Type>();
         static readonly Dictionary<(Type, string), MethodInfo[]> s_methods = new Dictionary<(Type, string), MethodInfo[]>();
+        internal static readonly Dictionary<string, GameObject> s_resources = new Dictionary<string, GameObject>();
 
         /// <summary>Called with the level's name when a level is loaded, after the objects
         /// that are not kept are destroyed: the start builds the level's objects here.</summary>
@@ -25,6 +26,12 @@ namespace UnityEngine
         public static GameObject Prefab(string name)
         {
             return new GameObject(name, false);
+        }
+
+        /// <summary>Makes Resources.Load of that path give the prefab, as the project's resources would.</summary>
+        public static void Resource(string path, GameObject prefab)
+        {
+            s_resources[path] = prefab;
         }
 
         internal static void Register(GameObject go)

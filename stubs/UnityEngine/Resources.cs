@@ -1,6 +1,7 @@
-// Stand-in for the Unity engine: Resources. There are no assets here: a load gives a blank
-// placeholder named after the asset (the last part of the path), a GameObject outside the scene
-// or, when another type is asked for, a blank object of that type.
+// Stand-in for the Unity engine: Resources. There are no assets here: a load gives the prefab
+// that the start registered under the path (EngineLoop.Resource), else a blank placeholder named
+// after the asset (the last part of the path), a GameObject outside the scene or, when another
+// type is asked for, a blank object of that type.
 using System;
 
 namespace UnityEngine
@@ -17,7 +18,7 @@ namespace UnityEngine
             string name = path.Substring(path.LastIndexOf('/') + 1);
             if (systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object))
             {
-                return new GameObject(name, false);
+                return EngineLoop.s_resources.TryGetValue(path, out GameObject prefab) ? prefab : new GameObject(name, false);
             }
             if (typeof(Component).IsAssignableFrom(systemTypeInstance))
             {

@@ -16,7 +16,11 @@ public static class Scenes
         EngineLoop.LevelLoading += Build;
         GameObject boot = new GameObject("PrepareGame");
         boot.AddComponent<SDKPluginWrapper>();
-        boot.AddComponent<UILoading>();
+        UILoading loading = boot.AddComponent<UILoading>();
+        loading.NetMsgObject = Child(boot, "NetMsg");
+        loading.ObjNetReconnect = Child(boot, "NetReconnect");
+        Button(loading.ObjNetReconnect, "Reconnect", boot, "Reconnect");
+        loading.ObjNetReconnect.SetActive(false);
         UIShowMsgError error = boot.AddComponent<UIShowMsgError>();
         error.MsgBox = MessageBox();
         boot.AddComponent<UIPrepareGame>();

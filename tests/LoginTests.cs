@@ -65,4 +65,17 @@ public class LoginTests
         Program.Touch("Exit");
         Engine.Until(() => !player.Online, "the leave message");
     }
+
+    [Fact]
+    public void UnansweredRequestShowsTheReconnectPanelWhoseButtonReconnects()
+    {
+        GameServer.Player player = Servers.LoggedIn("stalled");
+        UILoading.Instance.ConnectTime = 0.5f;
+        Servers.Game.HoldNext = true;
+        CharacterMsg.Instance().SubmitGetRandomName(true);
+        Engine.Until(() => GameObject.Find("Reconnect") != null && !player.Online, "the reconnect panel");
+
+        Program.Touch("Reconnect");
+        Engine.Until(() => player.Online, "the reconnect");
+    }
 }

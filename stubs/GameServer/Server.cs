@@ -36,6 +36,10 @@ namespace GameServer
         /// <summary>The players, by account name.</summary>
         public readonly Dictionary<string, Player> Players = new Dictionary<string, Player>();
 
+        /// <summary>Set, the next request is held unanswered, as by a server that stops answering
+        /// (for a test).</summary>
+        public bool HoldNext;
+
         public Server()
         {
             RegisterCharacter();
@@ -72,6 +76,10 @@ namespace GameServer
         {
             lock (m_lock)
             {
+                if (m_sessions.TryGetValue(hChannel, out Session session) && session.Player != null)
+                {
+                    session.Player.Online = false;
+                }
                 m_sessions.Remove(hChannel);
             }
             return true;
@@ -86,6 +94,11 @@ namespace GameServer
                     session = m_sessions[hChl] = new Session { Channel = hChl };
                 }
                 bool isRequest = pPkt.GetPacketType() == (uint)MxNwkPacket.MxNwkPacketType.NPT_REQUEST;
+                if (isRequest && HoldNext)
+                {
+                    HoldNext = false;
+                    return true;
+                }
                 MxNwkPacket reply = new MxNwkPacket(MxNwkPacket.MxNwkPacketType.NPT_ACK);
                 try
                 {

@@ -1,7 +1,7 @@
 // The start: does the engine's part that the unwritten scenes and prefabs would do. It makes
 // the boot object with the real classes, and the objects of the login and character-creation
-// scenes when the code loads them, setting only the fields that their code reads. Other scenes
-// load empty.
+// scenes when the code loads them, setting only the fields that their code reads, and the
+// message box that Resources.Load("MessageBox") gives. Other scenes load empty.
 using UnityEngine;
 
 public static class Scenes
@@ -16,7 +16,11 @@ public static class Scenes
         EngineLoop.LevelLoading += Build;
         GameObject boot = new GameObject("PrepareGame");
         boot.AddComponent<SDKPluginWrapper>();
-        boot.AddComponent<UILoading>();
+        UILoading loading = boot.AddComponent<UILoading>();
+        loading.NetMsgObject = Child(boot, "NetMsg");
+        loading.ObjNetReconnect = Child(boot, "NetReconnect");
+        Button(loading.ObjNetReconnect, "Reconnect", boot, "Reconnect");
+        loading.ObjNetReconnect.SetActive(false);
         UIShowMsgError error = boot.AddComponent<UIShowMsgError>();
         error.MsgBox = MessageBox();
         error.MsgMansion = MansionUpdate();
@@ -46,7 +50,16 @@ public static class Scenes
         GameObject box = EngineLoop.Prefab("MsgBox");
         box.AddComponent<SelfDestory>().liveTime = 3f;
         box.GetComponent<SelfDestory>().enabled = false;
-        box.AddComponent<Msgbx>().Msg = Label(box, "Msg");
+        Msgbx msgbx = box.AddComponent<Msgbx>();
+        msgbx.Msg = Label(box, "Msg");
+        msgbx.Title = Label(box, "Title");
+        msgbx.BtnCmLabel = Label(box, "Cost").gameObject;
+        msgbx.BtnCmLabel.AddComponent<ShowValue>();
+        msgbx.BtnCmSprite = Child(box, "CostIcon");
+        msgbx.BtnCmSprite.AddComponent<UISprite>();
+        msgbx.BtnComfirm = Child(box, "Confirm");
+        msgbx.BtnComfirm.AddComponent<BtnMsgConfirm>();
+        EngineLoop.Resource("MessageBox", box);
         return box;
     }
 

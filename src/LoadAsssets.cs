@@ -435,7 +435,7 @@ public class LoadAsssets : MonoBehaviour
 	{
 		if(!File.Exists(path))
 		{
-			return;
+			CreateXML();
 		}
 		MyXmlFile = new WWW(path);
 		MyXml = new XmlDocument();
@@ -460,7 +460,7 @@ public class LoadAsssets : MonoBehaviour
 		rightnode.Attributes.Append(attribute);		
 		letfnode.AppendChild(rightnode);		
 		
-		xDoc.Save(PathURL + "config.xml");
+		xDoc.Save(PathURL + "/config.xml");
 	}
 	
 	public UnityEngine.Object LoadFx(string path)

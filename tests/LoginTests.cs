@@ -16,6 +16,24 @@ public class LoginTests
     }
 
     [Fact]
+    public void FirstBootOnAndroidCreatesTheLocalConfigAndReadsTheServerList()
+    {
+        RuntimePlatform was = Application.platform;
+        Application.platform = RuntimePlatform.Android;
+        try
+        {
+            Servers.Boot();
+            Assert.Equal("更新完成", LoadAsssets.Instance().Lb_state.text);
+            Assert.Contains("Version=\"2\"", File.ReadAllText(Application.persistentDataPath + "/config.xml"));
+            Engine.Until(() => UIServerList.Instance.Grid.transform.childCount == 1, "the server list");
+        }
+        finally
+        {
+            Application.platform = was;
+        }
+    }
+
+    [Fact]
     public void KnownAccountLogsInAndLoadsTheLobby()
     {
         Servers.Game.CreatePlayer("known", "pw", "主公");

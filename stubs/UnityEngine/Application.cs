@@ -27,9 +27,10 @@ namespace UnityEngine
 
         public static string persistentDataPath = Environment.GetEnvironmentVariable("UNITY_PERSISTENT_DATA_PATH") ?? Path.Combine(AppContext.BaseDirectory, "PersistentData");
 
+        /// <summary>On Android a URL (file://) that WWW reads, as it is a URL there; a folder elsewhere.</summary>
         public static string streamingAssetsPath
         {
-            get { return dataPath + "/StreamingAssets"; }
+            get { return (platform == RuntimePlatform.Android ? "file://" : "") + dataPath + "/StreamingAssets"; }
         }
 
         public static string loadedLevelName { get; private set; } = "";

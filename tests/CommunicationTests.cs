@@ -163,7 +163,8 @@ public class CommunicationTests
         mgr.AnnouncementSystem = Part<UILabel>(mgr, "System");
         mgr.AnnouncementActivites = Part<UILabel>(mgr, "Activities");
         Engine.Frames(1);
-        Assert.False(mgr.AnnouncementObj.activeSelf);
+        // Hidden at the start, unless the reply came within that frame.
+        Assert.Equal(UIAnnouncementMgr.sListSystem.Count > 0, mgr.AnnouncementObj.activeSelf);
         Engine.Until(() => mgr.AnnouncementObj.activeSelf, "the announcements");
         Assert.Equal(GameServer.CommunicationData.Records.System.Values.First(), mgr.AnnouncementSystem.text);
         Assert.Equal(GameServer.CommunicationData.Records.Activities.Values.First(), mgr.AnnouncementActivites.text);

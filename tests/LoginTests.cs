@@ -97,7 +97,11 @@ public class LoginTests
     {
         GameServer.Player player = Servers.LoggedIn("leaver");
 
+        // The closed channel's disconnect event comes from the network thread: the request goes after it.
+        bool dropped = false;
+        NetworkDispatcher.Instance.OnDisconnectGameServerConfirm += () => dropped = true;
         NetworkDispatcher.Instance.DisconnectGameServer();
+        Engine.Until(() => dropped, "the dropped link");
         BtnCreateCharacter.RandomName = string.Empty;
         CharacterMsg.Instance().SubmitGetRandomName(true);
         Engine.Until(() => BtnCreateCharacter.RandomName != string.Empty, "the answer after the reconnect");

@@ -298,11 +298,12 @@ public class HeroTests
         UINpcHouse.CurNpc = guan;
         Engine.Frames(1);
         var log = new System.IO.StringWriter();
+        System.IO.TextWriter output = System.Console.Out;
         System.Console.SetOut(log);
         house.SendMessage("TakeOffJewelry");
         house.SendMessage("TakeOffBoots");
         Engine.Until(() => guan.instEquips[0] == null && guan.instEquips[2] == null, "the empty slots");
-        System.Console.SetOut(new System.IO.StreamWriter(System.Console.OpenStandardOutput()) { AutoFlush = true });
+        System.Console.SetOut(output);
         Assert.DoesNotContain("CharacterMsg", log.ToString());
         Assert.Equal(life - 50, guan.GetCurValue(BaseCharacter.ATTI_TYPE.生命));
         Assert.Null(player.Mansion.GetHero("关羽").instEquips[0]);

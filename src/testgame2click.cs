@@ -10,5 +10,6 @@ public class testgame2click : MonoBehaviour
 		ase.enabled=true;
 		ase.Reset();
 		head1.gameObject.SetActive(!head1.gameObject.activeSelf);
+		TestGame2.AddTimes();
 	}
 }

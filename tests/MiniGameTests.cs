@@ -65,4 +65,45 @@ public class MiniGameTests
         Assert.False(game.chenggong.activeSelf);
         Assert.Equal("0", game.second.text);
     }
+
+    static string[] Titles(GameObject mask)
+    {
+        return System.Array.ConvertAll(mask.GetComponentsInChildren<Msgbx>(), b => b.Title.text);
+    }
+
+    [Fact]
+    public void TheTappingGameIsLostWithFewTapsAndWonWithFortyTwo()
+    {
+        Engine.Reset();
+        GameObject box = EngineLoop.Prefab("MsgBox");
+        Msgbx msgbx = box.AddComponent<Msgbx>();
+        msgbx.Msg = Part<UILabel>(box, "Msg");
+        msgbx.Title = Part<UILabel>(box, "Title");
+        EngineLoop.Resource("MessageBox", box);
+        GameObject mask = new GameObject("PanelMask");
+        GameObject root = new GameObject("TestGame2");
+        TestGame2 game = root.AddComponent<TestGame2>();
+        game.Second = Part<UILabel>(root, "Second");
+        game.Millisecond = Part<UILabel>(root, "Millisecond");
+        GameObject begin = Part<BtnTestGame2>(root, "Begin").gameObject;
+        testgame2click tap = Part<testgame2click>(root, "Tap");
+        tap.ase = Part<TweenPosition>(root, "Ase");
+        tap.head1 = Part<UISprite>(root, "Head");
+        Engine.Frames(1);
+
+        UICamera.Click(begin);
+        for (int i = 0; i < 20; i++)
+        {
+            UICamera.Click(tap.gameObject);
+        }
+        Engine.Until(() => Titles(mask).Length > 0, "the time-out");
+        Assert.Equal(new[] { "lose" }, Titles(mask));
+
+        UICamera.Click(begin);
+        for (int i = 0; i < 42; i++)
+        {
+            UICamera.Click(tap.gameObject);
+        }
+        Assert.Contains("win", Titles(mask));
+    }
 }

@@ -1744,6 +1744,14 @@ public class CharacterMsg
 		{
 			return;
 		}
+
+		InstCharacter mm = Mansion.Main.GetServant(pkt.ReadString());
+		int life = pkt.ReadInt32();
+		Mansion.Main.gold = pkt.ReadUInt64();
+		if (mm != null)
+		{
+			mm.Life = life;
+		}
 	}
 
 	public void SubmitGenericHero(string soulName)

@@ -163,18 +163,25 @@ public class HouseTests
     [Fact]
     public void PrisonTeachesAndAddsLife()
     {
-        GameServer.Player player = Enter(m => m.AddServant(Npc("貂蝉")));
-        InstCharacter servant = player.Mansion.GetServant("貂蝉0");
+        GameServer.Player player = Enter(m => { m.AddServant(Npc("貂蝉")); m.GetServant("貂蝉0").Life = 600; m.gold = 15; });
+        InstCharacter servant = Mansion.Main.GetServant("貂蝉0");
         UIPrison prison = View<UIPrison>("Prison");
         prison.UIMM = View<UICharacter>("MM");
-        prison.UIMM.InstChar = Mansion.Main.GetServant("貂蝉0");
-        ulong gems = player.Mansion.gold;
+        prison.UIMM.InstChar = servant;
 
         prison.TeachOver(true);
         prison.gameObject.SendMessage("AddLife");
+        Engine.Until(() => servant.Life == 601, "one more life");
+        Assert.Equal(15ul, Mansion.Main.gold);
         prison.gameObject.SendMessage("AddLifeByGold");
-        Engine.Until(() => servant.Life == 2, "two more lives");
-        Assert.Equal(gems - 10, player.Mansion.gold);
+        Engine.Until(() => servant.Life == 602, "a bought life");
+        Assert.Equal(5ul, Mansion.Main.gold);
+
+        prison.gameObject.SendMessage("AddLifeByGold");
+        Refused(9048);
+        Assert.Equal(602, servant.Life);
+        Assert.Equal(5ul, Mansion.Main.gold);
+        Assert.Equal(602, player.Mansion.GetServant("貂蝉0").Life);
     }
 
     [Fact]

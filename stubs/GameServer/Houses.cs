@@ -275,12 +275,16 @@ namespace GameServer
         void AddMMLife(Session session, MxNwkPacket request, MxNwkPacket reply)
         {
             Mansion mansion = session.Player.Mansion;
-            InstCharacter servant = mansion.GetServant(request.ReadString()) ?? throw new Refusal(9032);
+            string name = request.ReadString();
+            InstCharacter servant = mansion.GetServant(name) ?? throw new Refusal(9032);
             if (request.ReadUInt8() != 0)
             {
                 Pay(mansion, 0, Houses.MMLifeGold);
             }
             servant.Life++;
+            reply.Write(name);
+            reply.Write(servant.Life);
+            reply.Write(mansion.gold);
         }
 
         void PvEMapMark(Session session, MxNwkPacket request, MxNwkPacket reply)

@@ -31,7 +31,7 @@ public class HouseTests
     [Fact]
     public void FormationSeatCorpsAndRaceFormAreSaved()
     {
-        GameServer.Player player = Enter(m => m.AddHero(Npc("关羽")));
+        GameServer.Player player = Enter(m => { m.AddHero(Npc("关羽")); m.Formation[0] = string.Empty; m.AddServant(Npc("貂蝉")); m.SetMMFormation(new[] { "貂蝉0" }); });
         UIFormationOption option = View<UIFormationOption>("Formation");
         option.CurSelectHero = View<UICharacter>("Selected");
         UIFormationSeat seat = View<UIFormationSeat>("Seat");
@@ -46,6 +46,7 @@ public class HouseTests
         option.gameObject.SendMessage("Confirm");
         Engine.Until(() => Mansion.Main.Formation[0] == "关羽", "the saved formation");
         Assert.Equal("关羽", player.Mansion.Formation[0]);
+        Assert.Equal("貂蝉0", player.Mansion.MMFormation.Single().name);
 
         UICorpsOption.NewCorpsData = new CorpsData();
         UICorpsOption.NewCorpsData.MemberInfos[0].Index = 2;

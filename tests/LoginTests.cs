@@ -93,7 +93,7 @@ public class LoginTests
     }
 
     [Fact]
-    public void DroppedLinkReconnectsAndLeavingReachesTheServer()
+    public void DroppedLinkReconnectsAndTheReturnButtonLeavesAndLogsInAgain()
     {
         GameServer.Player player = Servers.LoggedIn("leaver");
 
@@ -106,9 +106,17 @@ public class LoginTests
         CharacterMsg.Instance().SubmitGetRandomName(true);
         Engine.Until(() => BtnCreateCharacter.RandomName != string.Empty, "the answer after the reconnect");
 
-        new GameObject("Exit").AddComponent<UIReturnLogin>();
+        GameObject exit = new GameObject("Exit");
+        exit.AddComponent<UIReturnLogin>();
+        exit.AddComponent<LoadLevelOnClick>().levelName = "denglu";
+        dropped = false;
         Program.Touch("Exit");
-        Engine.Until(() => !player.Online, "the leave message");
+        Engine.Until(() => !player.Online && dropped, "the leave message and the closed link");
+        Assert.Equal("denglu", Application.loadedLevelName);
+
+        Servers.Login("leaver");
+        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby again");
+        Assert.True(player.Online);
     }
 
     [Fact]

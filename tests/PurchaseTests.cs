@@ -225,11 +225,13 @@ public class PurchaseTests
         unlock.Hero.enabled = false;
         unlock.Hero.InstChar = new InstCharacter { bsc = new BaseCharacter { name = "刀盾卫" }, name = "刀盾卫" };
         unlock.EnableTarget = Object("Unlocked", false);
+        unlock.LbSpendUnlock = View<UILabel>("Spend", unlock.gameObject);
         Engine.Frames(1);
         UICamera.Click(unlock.gameObject);
         Engine.Until(() => unlock.EnableTarget.activeSelf, "the unlocked guard");
         Assert.False(unlock.gameObject.activeSelf);
         Assert.Equal(90ul, Mansion.Main.gold);
+        Assert.Equal((190 - 90).ToString(), unlock.LbSpendUnlock.text);
         Assert.True(player.Mansion.GetGuard("刀盾卫").unlock);
         Assert.Equal(90ul, player.Mansion.gold);
     }

@@ -239,9 +239,17 @@ public class PveTests
     }
 
     [Fact]
-    public void TutorialPlaysItsStoryAndFight()
+    public void NewCharactersTutorialPlaysItsStoryAndFight()
     {
-        GameServer.Player player = Enter(m => { }, ShipTutorial);
+        string account = "primer" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        Servers.Boot();
+        ShipTutorial(account);
+        Servers.Login(account);
+        Engine.Until(() => Application.loadedLevelName == Scenes.CreateCharacter, "result 9008");
+        Program.Touch("Name=" + account);
+        Program.Touch("Create");
+        Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby");
+        GameServer.Player player = Servers.Game.Players[account];
         Engine.Until(() => UIStory.Instance.LbDialog.text == "主公，黄巾贼作乱，百姓苦不堪言。", "the story");
         Engine.Until(() => Assign.Instance().Battletype == BaseStage.BATTLE_TYPE.新手教程, "the tutorial fight");
         Assert.Equal("初战黄巾", Assign.Instance().CurStagte.stage.name);

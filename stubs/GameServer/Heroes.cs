@@ -197,11 +197,7 @@ namespace GameServer
         {
             On(PACKET_DEFINE._1006_GET_NPC_HERO, (s, rq, reply) => WriteCharacters(Tables.Heroes, reply));
             On(PACKET_DEFINE._1007_GET_NPC_MONSTER, (s, rq, reply) => WriteCharacters(Tables.Monsters, reply));
-            On(PACKET_DEFINE._1008_GET_NPC_GUARD, (s, rq, reply) =>
-            {
-                reply.Write(Tables.Settings.UnlockGuardGold);
-                WriteCharacters(Tables.Guards, reply);
-            });
+            On(PACKET_DEFINE._1008_GET_NPC_GUARD, (s, rq, reply) => WriteGuards(reply));
             On(PACKET_DEFINE._1009_GET_ITEM_GEAR, (s, rq, reply) => WriteEquips(Tables.Gear, reply));
             On(PACKET_DEFINE._1010_GET_ITEM_INVENTORY, (s, rq, reply) => WriteInventory(reply));
             On(PACKET_DEFINE._1011_GET_RECRUIT, Recruit);
@@ -224,13 +220,14 @@ namespace GameServer
             On(PACKET_DEFINE._1029_RENAME_SERVANT, RenameServant);
         }
 
-        /// <summary>The starting heroes and items of a new mansion.</summary>
+        /// <summary>The starting heroes, seated in the formation, and items of a new mansion.</summary>
         static void StartMansion(Mansion mansion)
         {
             foreach (string hero in Tables.Settings.StartHeroes)
             {
                 mansion.AddHero(NewHero(Tables.Hero(hero)));
             }
+            mansion.SetFormation(Tables.Settings.StartHeroes);
             foreach (KeyValuePair<string, int> item in Tables.Settings.StartItems)
             {
                 mansion.AddEquip(item.Key, item.Value);
@@ -647,12 +644,20 @@ namespace GameServer
             }
         }
 
-        /// <summary>The item tables, sent before a mansion's hero message, which names the equipment
+        /// <summary>The guard and item tables, sent before a mansion's hero message, which names the equipment
         /// of its heroes. Gear and monsters come with their own requests (the client adds them
         /// to lists that this message does not clear).</summary>
         void PushTables(Session session)
         {
+            Push(session, PACKET_DEFINE._1008_GET_NPC_GUARD, WriteGuards);
             Push(session, PACKET_DEFINE._1010_GET_ITEM_INVENTORY, WriteInventory);
+        }
+
+        /// <summary>The guard table, after the price of unlocking a guard.</summary>
+        static void WriteGuards(MxNwkPacket pkt)
+        {
+            pkt.Write(Tables.Settings.UnlockGuardGold);
+            WriteCharacters(Tables.Guards, pkt);
         }
 
         /// <summary>A list as the client reads it: a count byte, then each record.</summary>

@@ -84,7 +84,11 @@ namespace GameServer
             Mansion mansion = session.Player.Mansion;
             string[] formation = ReadNames(request);
             mansion.SetFormation(formation);
-            mansion.SetMMFormation(ReadNames(request));
+            string[] servants = ReadNames(request);
+            if (servants.Length > 0)
+            {
+                mansion.SetMMFormation(servants);
+            }
             reply.Write(string.Join(",", mansion.Formation));
         }
 

@@ -122,6 +122,7 @@ namespace GameServer
         {
             session.Player.Online = false;
             session.Player = null;
+            MxNetworkManager.GetInstance().CloseChannel(session.Channel);
         }
 
         static void WritePrimers(Mansion mansion, MxNwkPacket reply)

@@ -78,12 +78,6 @@ public class HeroTests
         return row;
     }
 
-    static string ErrorShown()
-    {
-        Msgbx box = UIShowMsgError.Instance.GetComponentInChildren<Msgbx>();
-        return box != null ? box.Msg.text : null;
-    }
-
     [Fact]
     public void RecruitOnceAndTenTimes()
     {
@@ -109,7 +103,7 @@ public class HeroTests
 
         player.Mansion.gold = 0;
         screen.SendMessage("RecruitEx3");
-        Engine.Until(() => ErrorShown() == NetMsgError.Instance().GetError(9048), "the refusal");
+        Engine.Until(() => Servers.ShownError() == NetMsgError.Instance().GetError(9048), "the refusal");
         Assert.Equal(9999u, Mansion.Main.gold);
     }
 
@@ -369,13 +363,13 @@ public class HeroTests
         GameServer.Player player = Servers.LoggedIn("heroes-refused", AddServants);
         UIRename rename = Rename("侍女0", "侍女1");
         Engine.Until(() => rename.BtnRename.activeSelf, "the rename refusal");
-        Assert.Equal(NetMsgError.Instance().GetError(9012), ErrorShown());
+        Assert.Equal(NetMsgError.Instance().GetError(9012), Servers.ShownError());
         Assert.Equal(string.Empty, Mansion.Main.GetServant("侍女0").byName);
 
         UIItemSynthesis synthesis = Screen<UIItemSynthesis>("ItemSynthesis");
         synthesis.InstData = (SynthesisData)BaseItem.SynthesisItemList["明珠碎片"];
         synthesis.SendMessage("Synthesis");
-        Engine.Until(() => ErrorShown() == NetMsgError.Instance().GetError(9054), "the synthesis refusal");
+        Engine.Until(() => Servers.ShownError() == NetMsgError.Instance().GetError(9054), "the synthesis refusal");
         Assert.Equal("1", Mansion.Main.EquipList["玉佩"]);
 
         UINpcHouse house = Screen<UINpcHouse>("NpcHouse");
@@ -385,7 +379,7 @@ public class HeroTests
         Engine.Frames(1);
         ulong money = Mansion.Main.money;
         house.SendMessage("SkillLvUp");
-        Engine.Until(() => ErrorShown() == NetMsgError.Instance().GetError(9067), "the skill level refusal");
+        Engine.Until(() => Servers.ShownError() == NetMsgError.Instance().GetError(9067), "the skill level refusal");
         Assert.Equal(1, UINpcHouse.CurNpc.instItems[0].Lv);
         Assert.Equal(money, Mansion.Main.money);
         Assert.Equal(money, player.Mansion.money);

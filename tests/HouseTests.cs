@@ -24,8 +24,7 @@ public class HouseTests
 
     static void Refused(uint code)
     {
-        Engine.Until(() => UIShowMsgError.Instance.GetComponentInChildren<Msgbx>() != null
-            && UIShowMsgError.Instance.GetComponentInChildren<Msgbx>().Msg.text == NetMsgError.Instance().GetError(code), "refusal " + code);
+        Engine.Until(() => Servers.ShownError() == NetMsgError.Instance().GetError(code), "refusal " + code);
     }
 
     [Fact]

@@ -53,12 +53,6 @@ public class PveTests
         return title;
     }
 
-    static string ShownError()
-    {
-        Msgbx box = UIShowMsgError.Instance.GetComponentInChildren<Msgbx>();
-        return box != null ? box.Msg.text : null;
-    }
-
     [Fact]
     public void MapListLevelAndStart()
     {
@@ -132,7 +126,7 @@ public class PveTests
         GameServer.Player player = Enter(m => { });
         OpenMapList();
         Screen<UIMap>("Map").gameObject.SendMessage("GetStarReward");
-        Engine.Until(() => ShownError() == NetMsgError.Instance().GetError(9056), "too few stars");
+        Engine.Until(() => Servers.ShownError() == NetMsgError.Instance().GetError(9056), "too few stars");
         Assert.Equal(0, Mansion.Main.pveStageInfo.MapAchievementList[0].curRewardIndex);
 
         player.Mansion.actionData.curNum = 0;
@@ -141,7 +135,7 @@ public class PveTests
         level.MapIndex = 1;
         level.Index = 1;
         level.gameObject.SendMessage("StartFight");
-        Engine.Until(() => ShownError() == NetMsgError.Instance().GetError(9057), "too little stamina");
+        Engine.Until(() => Servers.ShownError() == NetMsgError.Instance().GetError(9057), "too little stamina");
         Assert.Equal(10f, Mansion.Main.actionData.curNum);
     }
 
@@ -161,7 +155,7 @@ public class PveTests
         Assert.Equal(key + ":0", player.Mansion.pveStageInfo.heroLevelNumInfo);
 
         level.gameObject.SendMessage("StartSweep");
-        Engine.Until(() => ShownError() == NetMsgError.Instance().GetError(9055), "no tries left");
+        Engine.Until(() => Servers.ShownError() == NetMsgError.Instance().GetError(9055), "no tries left");
 
         UIVipInfo vip = Screen<UIVipInfo>("VipReset");
         vip.InfoType = VipContext.INFO_TYPE.精英次数重置;
@@ -217,7 +211,7 @@ public class PveTests
         UITowerMgr tower = Screen<UITowerMgr>("Tower");
         Engine.Until(() => UITowerMgr.CurTowerData != null, "the tower");
         tower.gameObject.SendMessage("GetRewardOfDay");
-        Engine.Until(() => ShownError() == "还没有通过任何关卡", "no floor passed");
+        Engine.Until(() => Servers.ShownError() == "还没有通过任何关卡", "no floor passed");
         FightMsg.Instance().SubmitPVEInfinite(2);
         Engine.Until(() => UIPVE_Infinite.SelfLevel == 2, "the second floor");
         FightMsg.Instance().SubmitPVEInfiniteList();
@@ -226,7 +220,7 @@ public class PveTests
         Engine.Until(() => Mansion.Main.heroPoint == 10, "the daily points");
         Assert.Equal(10u, player.Mansion.heroPoint);
         tower.gameObject.SendMessage("GetRewardOfDay");
-        Engine.Until(() => ShownError() == NetMsgError.Instance().GetError(9091), "the points taken");
+        Engine.Until(() => Servers.ShownError() == NetMsgError.Instance().GetError(9091), "the points taken");
     }
 
     /// <summary>The tutorial files as they ship, into the data folder of the boot.</summary>

@@ -46,6 +46,13 @@ static class Servers
         Engine.Until(() => LoadAsssets.Instance() != null && LoadAsssets.Instance().state == LoadAsssets.UPDATESTATE.更新完成, "the version check");
     }
 
+    /// <summary>The message of the first box that the boot object shows, or null.</summary>
+    public static string ShownError()
+    {
+        Msgbx box = UIShowMsgError.Instance.GetComponentInChildren<Msgbx>();
+        return box != null ? box.Msg.text : null;
+    }
+
     /// <summary>Types the account into the login scene and clicks Login, as the start does.</summary>
     public static void Login(string account)
     {

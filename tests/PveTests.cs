@@ -8,14 +8,14 @@ public class PveTests
 {
     static int s_accounts;
 
-    /// <summary>A player with a hero in the front formation and stamina, set up on the server,
-    /// logged in through the login scene; booted runs between the boot and the login.</summary>
+    /// <summary>A player with stamina (and, as every new mansion, its start hero in the front
+    /// formation), set up on the server, logged in through the login scene; booted runs between
+    /// the boot and the login.</summary>
     static GameServer.Player Enter(Action<Mansion> setup, Action<string> booted = null)
     {
         string account = "pve" + (++s_accounts) + Guid.NewGuid().ToString("N").Substring(0, 6);
         return Servers.LoggedIn(account, m =>
         {
-            m.Formation[0] = "关羽";
             m.actionData.curNum = 10;
             m.actionData.useFlags = new byte[] { 1, 2 };
             setup(m);

@@ -221,7 +221,7 @@ public class Assign
 		int PeopleNumber = 0;
 		foreach (AssignLiving people in Assign.Instance().levelDate)
 		{
-			if (people.attribute != null)
+			if (people.attribute != null && people.type == BaseStage.NPC_TYPE.护卫)
 				PeopleNumber++;
 		}
 		return PeopleNumber;

@@ -235,10 +235,10 @@ public class BaseCharacter
         for (int i = 0; i < npc.skillNames.Length; ++i)
         {
             string name = pkt.ReadString();
-            // An empty skill name means no skill data follows; skillNames itself is not set from
-            // the packet.
+            // An empty skill name means no skill data follows.
             if (!name.Equals(string.Empty))
             {
+                npc.skillNames[i] = name;
                 npc.skills[i] = BaseEquip.WriteEquip(ref pkt);
             }
         }

@@ -37,6 +37,7 @@ public class HeroTests
     {
         Servers.LoggedIn("heroes-tables");
         Assert.Equal(GameServer.Tables.Heroes.Count, BaseCharacter.CharacterList.Count);
+        Assert.Equal(GameServer.Tables.Hero("关羽").skillNames, BaseCharacter.CharacterList["关羽"].skillNames);
         Assert.True(BaseItem.JewelryItemList.ContainsKey("玉佩"));
         Assert.Equal(GameServer.Tables.Settings.HeroExp.Length, InstCharacter.HeroExpList.Count);
 

@@ -10,7 +10,13 @@ public class BattleInfo : MonoBehaviour
     public GameObject PerbStar;
 	private List<GameObject> Stars;
 
-    private static BattleInfo mInstance = new BattleInfo();
+    private static BattleInfo mInstance;
+
+    void Awake ()
+    {
+        mInstance = this;
+    }
+
     public static BattleInfo Instance()
     {
         return mInstance;

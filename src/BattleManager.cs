@@ -67,6 +67,7 @@ public class BattleManager
                                         FormGroupDelay = 0;
                                         Room.Instance().AutoModeBegin = false;
                                         Room.Instance().TurnOver.Invoke();
+                                        return;
 
                                     }
 
@@ -76,7 +77,7 @@ public class BattleManager
                             // If the chosen target is dead, another living member of the same
                             // formation group is searched for; id 31 means no formation and is
                             // excluded.
-                            if (!targetLg.isLive)
+                            if (targetLg != null && !targetLg.isLive)
                             {
                                 foreach (var enemy in Room.Instance().VisibleEnemy)
                                 {
@@ -100,7 +101,7 @@ public class BattleManager
                                     return;
                                 }
                             }
-                            if (obj != null && targetLg.isLive)
+                            if (obj != null && targetLg != null && targetLg.isLive)
                             {
 
                                 bool IsImmdiateAtk = true;
@@ -176,5 +177,7 @@ public class BattleManager
             var FormGroupMembers = Room.Instance().GetFormGroupbyId(BattleLg.FormGroupId);
             BattleSorted = Room.Instance().InBattleFromGroup(FormGroupMembers);
         }
+        FormGroupAttack = BattleSorted.Count;
+        FormGroupDelay = 0;
     }
 }

@@ -44,9 +44,9 @@ public class BtnChooseLg : MonoBehaviour {
         else
         {
             int count = 0;
-            // Walks the slots and fills the first empty one; the loop ends only through break, so
-            // it relies on an empty slot existing.
-            while ( 1 < Magician.transform.childCount )
+            // Walks the slots and fills the first empty one; if no slot is empty, nothing is
+            // placed.
+            while ( count < Magician.transform.childCount )
             {
                 // 找到空的物体Magician_n
                 if ( Magician.transform.GetChild( count ).childCount == 0 )

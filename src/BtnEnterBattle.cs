@@ -11,10 +11,11 @@ public class BtnEnterBattle : MonoBehaviour {
 	
 	}
 	/// <summary>
-	/// Fires on both press and release, so it saves and loads the battle twice per tap.
+	/// Fires on both press and release; saves and loads the battle only on release.
 	/// </summary>
 	void OnPress(bool pressed)
     {
+        if (pressed) return;
         Assign.Instance().SaveLevel();
         UILoading.Instance.LoadScene( "Battle" );
 	}

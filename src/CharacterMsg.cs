@@ -1072,8 +1072,8 @@ public class CharacterMsg
 			BaseCharacter.CharacterList.Add(baseDt.name, baseDt);
 		}
 		
-		// MonsterList is not cleared before this block, so calling this after OnParseGetNpcMonster
-		// throws on the first repeated name.
+		// MonsterList is cleared before this block, so it replaces any earlier monster table.
+		BaseCharacter.MonsterList.Clear();
 		count = pkt.ReadUInt8();
 		for(int i = 0; i < count; i++)
 		{
@@ -2449,12 +2449,12 @@ public class CharacterMsg
 			// The previous level data is saved before any new level data replaces it, so the UI
 			// can show before and after.
 			UIMansionUpdate.LastLvData = UIMansionUpdate.CurLvData;
+			UIMansionUpdate.CurLvData = lvData;
 			
 			byte hasUpdateData = pkt.ReadUInt8();
 			if(hasUpdateData != 0)
 			{
 				UIMansionUpdate.UpdateLvData = Mansion.UpdateData.Write(ref pkt);
-				UIMansionUpdate.CurLvData = UIMansionUpdate.UpdateLvData;
 			}
 			else
 			{

@@ -136,8 +136,8 @@ namespace GameServer
         }
 
         /// <summary>Adds exp to the mansion and tells it: a full bar raises the level (up to the last
-        /// of the table), and the push then carries the level reached, once as the mansion's new data
-        /// and once as the data that was the next level's, and the stamina.</summary>
+        /// of the table), and the push then carries the level reached, the next level's data when
+        /// there is one, and the stamina.</summary>
         void AddMansionExp(Session session, uint exp)
         {
             Mansion mansion = session.Player.Mansion;
@@ -157,8 +157,12 @@ namespace GameServer
                 {
                     m.Write(mansion.lv);
                     Mansion.UpdateData.Read(MansionLevel(mansion.lv), ref m);
-                    m.Write((byte)1);
-                    Mansion.UpdateData.Read(MansionLevel(mansion.lv), ref m);
+                    bool next = mansion.lv < Houses.MansionLevels.Count;
+                    m.Write((byte)(next ? 1 : 0));
+                    if (next)
+                    {
+                        Mansion.UpdateData.Read(MansionLevel((byte)(mansion.lv + 1)), ref m);
+                    }
                     m.Write(mansion.actionData.curNum);
                 }
             });

@@ -190,9 +190,17 @@ public class CheckBattleItem : MonoBehaviour {
 		
 		if(BattleState != null && Room.Instance().HeroDate.BattleState.state !=GuarderLogic.BATTLE_STATE.普通 && BattleState.activeInHierarchy)
 		{
-			if(BattleState.transform.childCount != 0)
+			for(int i = 0;i<BattleState.transform.childCount;i++)
 			{
-				BattleState.transform.GetChild(0).gameObject.SetActive(false);
+				GameObject _o = BattleState.transform.GetChild(i).gameObject;
+				if(_o.activeInHierarchy)
+				{
+					_o.SetActive(false);
+				}
+				else
+				{
+					Destroy(_o);
+				}
 			}
 	
 			GameObject go = GameDate.Instance().InitGameObjWithZ("Buttel-zitai", GameDate.ResType.道具, BattleState.transform);

@@ -167,9 +167,9 @@ public class CorpsRaceInfo
 
 			if (tempIndex != -1)
 			{
-				// Setting the counter back to the full cooldown blocks the skill until CurCooldown
+				// Setting the counter back to zero blocks the skill until CurCooldown
 				// grows back to Cooldown again.
-				nextHero.CurCooldown[tempIndex] = skills[nextHero.SkillIndex[tempIndex]].Cooldown;
+				nextHero.CurCooldown[tempIndex] = 0;
 				Transform Animation = nextHero.Hero.transform.Find("Animation");
 
 				if (Animation != null)

@@ -68,6 +68,7 @@ public class CorpsRaceMgr
                     Instance().FastRace();
                     break;
                 case RACE_STATE.FAST_RACE:
+                case RACE_STATE.NORMAL_RACE:
                     // The next turn is played only after the 0.7 seconds that EventTurnOver sets
                     // have run out.
                     if (mCurTurnTime > 0)
@@ -82,6 +83,7 @@ public class CorpsRaceMgr
                 // The result is submitted only for rank and plunder fights, then the state moves
                 // to RACE_OVER so this runs once.
                 case RACE_STATE.FAST_RACE_OVER:
+                case RACE_STATE.NORMAL_RACE_OVER:
                     if (mRaceType == RACE_TYPE.RANK)
                     {
                         FightMsg.Instance().SubmitPVPRace(mInitCorpses[1].Name, IsWin);

@@ -75,7 +75,6 @@ public class Date
         msgbox.Title.text = string.Empty;
         msgbox.Msg.text = "通信中";
         msgbox.BtnComfirm.SetActive(false);
-        while (m_Msgbox != null) ;
     }
     public void DestoryConnectMsgBox()
     {

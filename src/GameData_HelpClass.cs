@@ -326,7 +326,9 @@ public class MineData
             // started.
             data.startTime = System.DateTime.Now - System.TimeSpan.FromTicks(pkt.ReadInt64());
         }
-        data.searchTime = System.DateTime.Now - System.TimeSpan.FromTicks(pkt.ReadInt64());
+        long searchTicks = pkt.ReadInt64();
+        System.DateTime searchNow = System.DateTime.Now;
+        data.searchTime = searchTicks >= searchNow.Ticks ? new DateTime() : searchNow - System.TimeSpan.FromTicks(searchTicks);
 
         data.mineOutput = pkt.ReadUInt32();
         data.productTime = pkt.ReadUInt32();

@@ -79,8 +79,8 @@ public class GameDate
     }
     public int RdSeed = 0;
     /// <summary>
-    /// Next(1, 100) returns 1 to 99, so chance is effectively a percent; chance 30 passes for
-    /// 1..29, that is 29 of 99 rolls. A nonzero RdSeed gives a fresh Random each call, so the same
+    /// Next(0, 100) returns 0 to 99, so chance is a percent; chance 30 passes for
+    /// 0..29, that is 30 of 100 rolls. A nonzero RdSeed gives a fresh Random each call, so the same
     /// seed always gives the same roll.
     /// </summary>
     public bool CaculProbability(float chance)
@@ -91,7 +91,7 @@ public class GameDate
         }else{
             rd = new System.Random(RdSeed);
         }
-        int dd = rd.Next(1, 100);
+        int dd = rd.Next(0, 100);
         if (dd < chance)
         {
             return true;

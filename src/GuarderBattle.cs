@@ -101,6 +101,7 @@ public class GuarderBattle : MonoBehaviour {
 
                                         Room.Instance().AutoModeBegin = false;
                                         Room.Instance().TurnOver();
+                                        return;
                                     }
                                 }
                             }
@@ -241,9 +242,9 @@ public class GuarderBattle : MonoBehaviour {
 
         if (Room.Instance().IsInBattle || BattleLg.Group == 0) return;
         
-        // glHero is null until ComfirmTarget finds a hero; if no hero was ever found this line
-        // throws.
-        if (BattleLg.IsAvailble && glHero.IsAvailble)
+        // glHero is null until ComfirmTarget finds a hero; if no hero was ever found the click
+        // does nothing.
+        if (BattleLg.IsAvailble && glHero != null && glHero.IsAvailble)
         {
             // A normal attack runs only when no skill is ready.
             if (!SkillManager.Instance().IsReady)

@@ -1730,6 +1730,7 @@ public class GuarderLogic : MonoBehaviour
             case BaseEquip.Effect.EFFECTATTRIBUTE.锁定:
             case BaseEquip.Effect.EFFECTATTRIBUTE.无法使用所有技能:
             case BaseEquip.Effect.EFFECTATTRIBUTE.控制免疫:
+                break;
             case BaseEquip.Effect.EFFECTATTRIBUTE.减免暴击:
                 CriticalReduce = (ushort)effect.Value;
                 break;
@@ -2525,9 +2526,11 @@ public class GuarderLogic : MonoBehaviour
                     murder.CriticalEvent();
                 // A critical hit rounds the mitigated damage up, doubles it, then subtracts
                 // CriticalReduce. For example, 50.4 becomes 51 × 2 = 102, and with CriticalReduce
-                // 10 that leaves 92. The subtraction can push the value below zero.
+                // 10 that leaves 92. The result is floored at 0.
                 damage = (ushort)Math.Ceiling((double)(damage)) * 2;
                 damage -= CriticalReduce;
+                if (damage < 0)
+                    damage = 0;
 
                 //terrian effect
                 if (Room.Instance().IsAutoMode == false && Group == 0)
@@ -2800,7 +2803,7 @@ public class GuarderLogic : MonoBehaviour
 
     /// <summary>
     /// Heals with a bonus. The percent held in AddtionHpGain is turned into an amount for this
-    /// heal; for example, 200 at 10 gives 20. The field keeps that amount afterwards. The total is
+    /// heal; for example, 200 at 10 gives 20. The field keeps the percent afterwards. The total is
     /// capped at max HP including the bonus.
     /// </summary>
     public void Recover(ushort hp)
@@ -2809,11 +2812,11 @@ public class GuarderLogic : MonoBehaviour
             GetHp();
         if (RecoverEventPre != null)
             RecoverEventPre(HP, (ushort)attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.生命), hp);
-        AddtionHpGain = (ushort)(hp * AddtionHpGain * 0.01);
-        if (AddtionHpGain > 0 && AddtionHpGain < 1)
-            AddtionHpGain = 1;
+        ushort hpGainBonus = (ushort)(hp * AddtionHpGain * 0.01);
+        if (hpGainBonus > 0 && hpGainBonus < 1)
+            hpGainBonus = 1;
 
-        if (HP + hp + AddtionHpGain > attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.生命) + ADDTIONHP)
+        if (HP + hp + hpGainBonus > attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.生命) + ADDTIONHP)
         {
             // When capped, hp becomes the actual gain, but the popup below still adds the bonus
             // amount to it.
@@ -2822,7 +2825,7 @@ public class GuarderLogic : MonoBehaviour
         }
         else
         {
-            HP += (ushort)(hp + AddtionHpGain);
+            HP += (ushort)(hp + hpGainBonus);
         }
         if (CheckHpPercent != null)
         {
@@ -2878,7 +2881,7 @@ public class GuarderLogic : MonoBehaviour
         UILabel fx_nb = fx_number.GetComponentInChildren<UILabel>();
         if (fx_nb != null)
         {
-            fx_nb.text = "+" + (hp + AddtionHpGain).ToString();
+            fx_nb.text = "+" + (hp + hpGainBonus).ToString();
             fx_nb.color = Color.green;
             fx_number.GetComponent<TweenPosition>().from = fx_number.transform.localPosition + new Vector3(0, 0, -100);
             fx_number.GetComponent<TweenPosition>().to = fx_number.transform.localPosition + new Vector3(0, 100, -100);
@@ -3429,7 +3432,7 @@ public class GuarderLogic : MonoBehaviour
     /// </summary>
     public bool AutoCastSkill()
     {
-        if (skill[0] != null && Energy >= skill[0].mSkill.Cooldown && skill[0].Prepare(true))
+        if (skill.Count > 0 && skill[0] != null && Energy >= skill[0].mSkill.Cooldown && skill[0].Prepare(true))
         {
             sd.b_skill = skill[0].mSkill;
             sd.skill = skill[0];

@@ -31,7 +31,8 @@ public class HeroListScale_Black : MonoBehaviour {
         float dis = Mathf.Abs (transform.position.x);
 		if (dis < 0.12f) 
         {
-            GetComponent<UICharacter>().mPrefab.transform.FindChild("offset").transform.localScale = new Vector3(1.0f,1.0f,1.0f);
+            if (GetComponent<UICharacter>().mPrefab != null)
+                GetComponent<UICharacter>().mPrefab.transform.FindChild("offset").transform.localScale = new Vector3(1.0f,1.0f,1.0f);
 
             if (m_ColorControl != null)
                 m_ColorControl.toColor(new Color(1f, 1f, 1f, 1f));
@@ -52,7 +53,8 @@ public class HeroListScale_Black : MonoBehaviour {
             // an entry being dragged off the row keeps its state.
             if (Mathf.Abs(transform.localPosition.y) <= 5f)
             {
-                GetComponent<UICharacter>().mPrefab.transform.FindChild("offset").transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
+                if (GetComponent<UICharacter>().mPrefab != null)
+                    GetComponent<UICharacter>().mPrefab.transform.FindChild("offset").transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
                 if (m_ColorControl != null)
                     m_ColorControl.toColor(new Color(0f, 0f, 0f, 0.7f));
                 IsCurrent = false;

@@ -48,6 +48,7 @@ public class HeroLogic : MonoBehaviour
     }
 
     List<GameObject> objskill;
+    List<int> skillIcon = new List<int>();
 
     GameObject hero;
 
@@ -160,15 +161,17 @@ public class HeroLogic : MonoBehaviour
             // alongside the new ones.
             if (Logic.skill != null &&objskill != null)
             {
+                RemoveHero();
                 Logic.skill.Clear();
                 objskill.Clear();
+                skillIcon.Clear();
             }
             InitSkill();
             if (Slot != null)
             {
                 if (hero != null)
                 {
-                    RemoveHero();
+                    GameObject.Destroy(hero);
                 }
                 hero = GameDate.Instance().InitGameObj(newHero.bsc.name, GameDate.ResType.角色, Slot.transform);
                 hero.transform.parent = Slot.transform;
@@ -205,7 +208,7 @@ public class HeroLogic : MonoBehaviour
         for (int i = 0; i < Logic.attribute.attribute.instItems.Length; i++)
         {
             // 根据开放等级来显示技能图标
-            if ((Logic.attribute.attribute.instItems[i].Item as BaseEquip).unlockLv > Logic.attribute.attribute.Lv) continue;
+            if (Logic.attribute.attribute.instItems[i] == null || !(Logic.attribute.attribute.instItems[i].Item is BaseEquip) || (Logic.attribute.attribute.instItems[i].Item as BaseEquip).unlockLv > Logic.attribute.attribute.Lv) continue;
 
             if (HeroSkills[i] != null && Logic.attribute.attribute.instItems[i] != null)
             {
@@ -214,6 +217,7 @@ public class HeroLogic : MonoBehaviour
                 // Logic.skill only grows for unlocked items, so its indexes can drift from the
                 // item indexes once one is skipped.
                 Logic.skill.Add(s);
+                skillIcon.Add(i);
                 s.Initial(Logic.attribute.attribute.instItems[i].Item as BaseEquip, MySelf);
                 // Passive skills are prepared at once; they are not cast from the dialog.
                 if (s.IsPassive)
@@ -247,8 +251,8 @@ public class HeroLogic : MonoBehaviour
         }
     }
     /// <summary>
-    /// Rebinds each active skill to its icon and redraws its remaining cooldown, treating skill
-    /// index and icon index as the same.
+    /// Rebinds each active skill to its icon and redraws its remaining cooldown, using the icon
+    /// index recorded for each skill.
     /// </summary>
     public void ResetCoolDown()
     {
@@ -256,7 +260,7 @@ public class HeroLogic : MonoBehaviour
         {
             if (Logic.skill[i].IsPassive == false)
             {
-                MagicianLg lg = HeroSkills[i].GetComponent<MagicianLg>();
+                MagicianLg lg = HeroSkills[skillIcon[i]].GetComponent<MagicianLg>();
                 lg.ObjSkill = Logic.skill[i];
                 lg.RemoveCoolDown();
                 lg.ShowCurCoolDown();

@@ -730,7 +730,7 @@ public class BaseStage
 
                     if (isFound)
                     {
-                        if (!string.IsNullOrEmpty(npcInfo))
+                        if (!string.IsNullOrEmpty(npcInfo) && !string.IsNullOrEmpty(posInfo))
                             npcInfo += ",";
                         if (!string.IsNullOrEmpty(formGroup))
                             formGroup += "$";

@@ -94,6 +94,12 @@ public class List_JiangLing : MonoBehaviour
 	/// </summary>
 	public GameObject TableState;			
 	
+	/// <summary>
+	/// 当前显示的动画模型及其将领
+	/// </summary>
+	private GameObject shownModel;
+	private InstCharacter shownHero;
+
 	// Use this for initialization
 	void Start ()
 	{
@@ -217,11 +223,15 @@ public class List_JiangLing : MonoBehaviour
 			if(SkillName != null)
 				SkillName.text = c.bsc.skillNames[0];
 
-			if(AnimationAnchor != null)
+			if(AnimationAnchor != null && (shownModel == null || c != shownHero))
 			{
+				if(shownModel != null)
+					Destroy(shownModel);
+				shownHero = c;
 				// The prefab path is "Anim/" plus the hero's name, so every hero needs a prefab
 				// with that exact name.
 				GameObject showEffect = Instantiate(Resources.Load("Anim/" + c.bsc.name)) as GameObject;
+				shownModel = showEffect;
 				showEffect.transform .parent = AnimationAnchor .transform ;
 				showEffect.transform.localScale = new Vector3(1,1,1);
 				// z = -1 puts the model in front of the anchor's plane.

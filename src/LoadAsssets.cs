@@ -331,6 +331,14 @@ public class LoadAsssets : MonoBehaviour
 				XmlAttribute a = temp.GetAttributeNode("Version");
 				temp.SetAttribute("Version", ServerVersion.ToString());
 			}
+			else
+			{
+				root = MyXml.CreateElement("Root");
+				MyXml.AppendChild(root);
+				XmlElement temp = MyXml.CreateElement("Version");
+				temp.SetAttribute("Version", ServerVersion.ToString());
+				root.AppendChild(temp);
+			}
 			if(Lb_state != null)
 			{
 				Lb_state.gameObject.SetActive(true);
@@ -398,6 +406,7 @@ public class LoadAsssets : MonoBehaviour
 		if (res.error != null)
 		{
 			Debug.Log(res.error);
+			state = UPDATESTATE.网络异常;
 		} 
 		else
 		{
@@ -445,6 +454,7 @@ public class LoadAsssets : MonoBehaviour
 	public string LoadLocalFile(string path)
 	{
 		WWW aa = new WWW(path);
+		while(!aa.isDone) {}
 		return aa.text;
 	}
 	

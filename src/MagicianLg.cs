@@ -39,8 +39,8 @@ public class MagicianLg : MonoBehaviour
     void OnClick()
     {
 
-        // No dialog opens while a battle action is running or before a hero is set.
-        if (Logic.attribute == null || Logic.attribute.attribute == null || Room.Instance().IsInBattle) return;
+        // No dialog opens while a battle action is running, before a hero is set or for an empty slot.
+        if (Logic.attribute == null || Logic.attribute.attribute == null || Logic.attribute.attribute.instItems[SkillIndex] == null || Room.Instance().IsInBattle) return;
         Dialog.SetActive(true);
         InitButtonSkill();
         Room.Instance().IdelTime = Time.time;
@@ -118,7 +118,7 @@ public class MagicianLg : MonoBehaviour
         }
 
         // The confirm button is bound once, on the first frame that has hero attributes.
-        if (!hasSet)
+        if (!hasSet && Logic.attribute.attribute.instItems[SkillIndex] != null)
         {
             hasSet = true;
             btnConfirm.magician = Logic;
@@ -235,12 +235,13 @@ public class MagicianLg : MonoBehaviour
         }
 
         // At zero or below, the bar and turn listener are removed; with energy over the cooldown,
-        // the ushort cast below wraps.
+        // the current cooldown stays at zero.
         if (mCooldown - (Logic.Energy ) <= 0)
         {
             RemoveCoolDown();
         }
-        Logic.skill[SkillIndex].CurrentCoolDown = (ushort)(mCooldown - Logic.Energy);
+        if (Logic.skill.Count > SkillIndex)
+            Logic.skill[SkillIndex].CurrentCoolDown = (ushort)Mathf.Max(0, mCooldown - Logic.Energy);
     }
 
     /// <summary>

@@ -37,9 +37,13 @@ public class NetworkDispatcher
     {
         if (m_dct_parsers.ContainsKey(id) == true)
         {
-            // Removing the last handler leaves the key with a null delegate, so it still passes
-            // the ContainsKey check in DispatchEvent.
+            // Removing the last handler removes the key, so it no longer passes the ContainsKey
+            // check in DispatchEvent.
             m_dct_parsers[id] -= pkt;
+            if (m_dct_parsers[id] == null)
+            {
+                m_dct_parsers.Remove(id);
+            }
         }
     }
 
@@ -304,8 +308,10 @@ public class NetworkDispatcher
             return;
         }
         // Marks the next connect as the first so it reports through OnConnectGameServerConfirm
-        // rather than the reconnect callbacks.
+        // rather than the reconnect callbacks; a parked request, which only a reconnect resends,
+        // is dropped.
         firstConnect = true;
+        reconnectRequest = null;
         gameServerIp = ip;
         gameServerPort = port;
 

@@ -295,15 +295,15 @@ public class NpcLogic : MonoBehaviour
                     {
                         count2 = tmpp.count;
                         // The break right after Remove keeps the foreach from advancing over a
-                        // changed list. The entry is then added back with the same count, so the
-                        // tally does not grow here.
+                        // changed list. The entry is then added back with the count raised by
+                        // one.
                         Room.Instance().PickItems.Remove(tmpp);
                         break;
                     }
                 }
                 FightResult.PickInfo value4;
                 value4 = new FightResult.PickInfo();
-                value4.count = count2;
+                value4.count = (byte)(count2 + 1);
                 value4.name = "妹子";
                 Room.Instance().PickItems.Add(value4);
                 break;
@@ -317,14 +317,14 @@ public class NpcLogic : MonoBehaviour
                     {
                         count_ = tmpp.count;
                         // The same remove-and-break rule applies here, and the token count is
-                        // carried over unchanged.
+                        // raised by one.
                         Room.Instance().PickItems.Remove(tmpp);
                         break;
                     }
                 }
                 FightResult.PickInfo value5;
                 value5 = new FightResult.PickInfo();
-                value5.count = count_;
+                value5.count = (byte)(count_ + 1);
                 value5.name = "令牌";
                 Room.Instance().PickItems.Add(value5);
                 break;

@@ -430,14 +430,14 @@ public class PurchasetMsg
     {
         if (pkt.GetPacketResult() != 0) return;
 
-        StoreData.FightList.Clear();
+        StoreData.PvPList.Clear();
         BaseItem.PVPItemList.Clear();
         int count = pkt.ReadUInt8();
         for (int i = 0; i < count; ++i)
         {
             BaseItem item = BaseItem.Write(ref pkt);
             BaseItem.PVPItemList.Add(item.name, item);
-            BaseItem.ItemList.Add(item.name, item);
+            BaseItem.ItemList[item.name] = item;
         }
 
         string tempFightType = pkt.ReadString();

@@ -23,9 +23,9 @@ public class PvPTime : MonoBehaviour {
             // from PvPLevelTime:59 and restarts each minute.
             TimeSpan timespna= System.DateTime.Now - Assign.Instance().GetTime();
             LbTime.text = (PvPLevelTime - timespna.Minutes).ToString() + ":" + (59-timespna.Seconds).ToString();
-            // This fires only if a frame lands inside the exact second where both parts reach
+            // This fires on the first frame at or past the point where the countdown reaches
             // zero; setting PvPLevelTime to -1 afterwards keeps it from firing again.
-            if (PvPLevelTime - timespna.Minutes == 0 && 59 - timespna.Seconds == 0)
+            if (PvPLevelTime >= 0 && PvPLevelTime * 60 + 59 - (int)timespna.TotalSeconds <= 0)
             {
                 PvPLevelTime = -1;
                 LbTime.gameObject.SetActive(false);

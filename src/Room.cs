@@ -1158,10 +1158,9 @@ public class Room : MonoBehaviour
                         break;
                     case BaseStage.WIN_CONDITION.回合:
 
-                        // BeginTurn is captured at floor start. Turn only grows through TurnAdd,
-                        // so BeginTurn - Turn is zero or negative and this check never fires while
-                        // Turn increases.
-                        if (BeginTurn - Turn > Assign.Instance().CurStagte.stage.WC_value)
+                        // BeginTurn is captured at floor start, so Turn - BeginTurn counts the
+                        // turns taken on this floor.
+                        if (Turn - BeginTurn > Assign.Instance().CurStagte.stage.WC_value)
                         {
                             IsLost = true;
                         }
@@ -1792,7 +1791,8 @@ public class Room : MonoBehaviour
         {
 
             Vector2 DesPos = GetAvailblePos();
-            ResetGuarderPos(new Vector2(Pl.transform.localPosition.x, Pl.transform.localPosition.y), DesPos, false);
+            ResetGuarderPos(posToIndex(new Vector2(Pl.transform.localPosition.x, Pl.transform.localPosition.y)), posToIndex(DesPos), false);
+            ReleaseUsedPos(new Vector2(Pl.transform.localPosition.x, Pl.transform.localPosition.y));
             Pl.transform.localPosition = DesPos;
 
         }
@@ -1800,7 +1800,8 @@ public class Room : MonoBehaviour
         {
 
             Vector2 DesPos = GetAvailblePos();
-            ResetGuarderPos(new Vector2(nc.transform.localPosition.x, nc.transform.localPosition.y), DesPos, false);
+            ResetGuarderPos(posToIndex(new Vector2(nc.transform.localPosition.x, nc.transform.localPosition.y)), posToIndex(DesPos), false);
+            ReleaseUsedPos(new Vector2(nc.transform.localPosition.x, nc.transform.localPosition.y));
             nc.transform.localPosition = DesPos;
 
         }
@@ -1810,7 +1811,8 @@ public class Room : MonoBehaviour
             return;
         }
         Vector2 DesPos1 = GetAvailblePos();
-        ResetGuarderPos(new Vector2(insr.transform.localPosition.x, insr.transform.localPosition.y), DesPos1, false);
+        ResetGuarderPos(posToIndex(new Vector2(insr.transform.localPosition.x, insr.transform.localPosition.y)), posToIndex(DesPos1), false);
+        ReleaseUsedPos(new Vector2(insr.transform.localPosition.x, insr.transform.localPosition.y));
         insr.transform.localPosition = DesPos1;
     }
 
@@ -2467,9 +2469,8 @@ public class Room : MonoBehaviour
             }
             for (int i = 0; i < Mansion.Main.MMFormation.Count; i++)
             {
-                // Always compares index 0, so on a match the effect repeats once per entry in
-                // MMFormation.
-                if (Mansion.Main.MMFormation[0].Equals(name))
+                // Each servant entry is matched against the levelled-up name.
+                if (Mansion.Main.MMFormation[i] != null && Mansion.Main.MMFormation[i].name.Equals(name))
                 {
                     GameObject fx = GameDate.Instance().InitGameObjWithZ("JiangLingLvUp", GameDate.ResType.特效, parent);
                     Transform fxt = fx.transform.FindChild("Anchor");

@@ -113,7 +113,7 @@ public class SDKPluginWrapper : MonoBehaviour
 	
 	public string getHashKey()
 	{		
-		string hashKey = wrapperObj.Call<string>("getHash");
+		string hashKey = wrapperObj != null ? wrapperObj.Call<string>("getHash") : null;
 		
 		// A null or empty hash is replaced by readable placeholder text.
 		if (string.IsNullOrEmpty(hashKey))

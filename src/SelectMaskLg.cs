@@ -376,12 +376,12 @@ public class SelectMaskLg : MonoBehaviour
 							    fx.transform.parent = obj.transform;
 								fx.transform.localPosition = new Vector3(0,0,-100);
 								fx.SetActive(showFrame);
-								Count ++;
 						   }
 						  else if(fx.activeInHierarchy)
 						  {
 							    fx.transform.localPosition = new Vector3(4000,4000,100);
 						  }
+						  Count ++;
 					}
 			    break;
 			case BaseEquip.TARGETTYPE.十字型格子:
@@ -455,10 +455,14 @@ public class SelectMaskLg : MonoBehaviour
 				// The 3×3 square limited to the centre row and the rows with larger y, which gives
 				// up to six cells.
 				case BaseEquip.TARGETTYPE.目标六格:
-					  // This loop and the following patterns do not skip null entries in
+					  // This loop and the following patterns skip null entries in
 					  // VisibleEnemy.
 					  foreach(GameObject  obj in Room.Instance().VisibleEnemy)
 					  {
+						  if(obj == null)
+						  {
+							  continue;
+						  }
 						  if(obj.transform.localPosition.x <= CenPos.x + XSpace && obj.transform.localPosition.y <= CenPos.y + YSpace )
 						   {
 							    if(obj.transform.localPosition.x >= CenPos.x - XSpace && obj.transform.localPosition.y >= CenPos.y - YSpace)
@@ -504,6 +508,10 @@ public class SelectMaskLg : MonoBehaviour
 				case BaseEquip.TARGETTYPE.小交叉:
 						foreach(GameObject  obj in Room.Instance().VisibleEnemy)
 					   {
+						   if(obj == null)
+						   {
+							   continue;
+						   }
 						   if(obj.transform.localPosition.x <= CenPos.x + XSpace && obj.transform.localPosition.y <= CenPos.y + YSpace )
 						   {
 							    if(obj.transform.localPosition.x >= CenPos.x - XSpace && obj.transform.localPosition.y >= CenPos.y - YSpace)
@@ -562,6 +570,10 @@ public class SelectMaskLg : MonoBehaviour
 				case BaseEquip.TARGETTYPE.H形:
 					foreach(GameObject  obj in Room.Instance().VisibleEnemy)
 					{
+						if(obj == null)
+						{
+							continue;
+						}
 						if(obj.transform.localPosition.x <= CenPos.x + XSpace && obj.transform.localPosition.y <= CenPos.y + YSpace )
 						{
 							if(obj.transform.localPosition.x >= CenPos.x - XSpace && obj.transform.localPosition.y >= CenPos.y - YSpace)
@@ -614,6 +626,10 @@ public class SelectMaskLg : MonoBehaviour
 
 					foreach(GameObject  obj in Room.Instance().VisibleEnemy)
 					{
+						if(obj == null)
+						{
+							continue;
+						}
 						if(obj.transform.localPosition.x <= CenPos.x + XSpace && obj.transform.localPosition.y <= CenPos.y + YSpace )
 						{
 							if(obj.transform.localPosition.x >= CenPos.x - XSpace && obj.transform.localPosition.y >= CenPos.y - YSpace)
@@ -664,6 +680,10 @@ public class SelectMaskLg : MonoBehaviour
 				case BaseEquip.TARGETTYPE.小十字:
 					  foreach(GameObject  obj in Room.Instance().VisibleEnemy)
 					   {
+						   if(obj == null)
+						   {
+							   continue;
+						   }
 						   // && binds tighter than ||, so this reads as (same column and near) or
 						   // (same row and near).
 						   if(obj.transform.localPosition.x == CenPos.x && System.Math.Abs(obj.transform.localPosition.y - CenPos.y) < YSpace * 2 || obj.transform.localPosition.y == CenPos.y && System.Math.Abs(obj.transform.localPosition.x - CenPos.x) < XSpace * 2)

@@ -23,9 +23,10 @@ public class SetCharacterInfo : MonoBehaviour
 	void OnClick ()
 	{
 		//选择角色2
-		GameObject _obj = GameObject.Find ("Panel1").transform.FindChild (Sublist_String).gameObject;			
-		// FindChild returns null when the child is missing, and reading .gameObject on that null
-		// throws before this check. A scene object named "Panel1" is also required.
+		Transform _child = GameObject.Find ("Panel1").transform.FindChild (Sublist_String);
+		GameObject _obj = _child != null ? _child.gameObject : null;
+		// FindChild returns null when the child is missing, so .gameObject is read only when
+		// the child is found. A scene object named "Panel1" is also required.
 		if (_obj != null && MyCharacter  != null)
 		{
 			UICharacter o = _obj.GetComponent<UICharacter> ();

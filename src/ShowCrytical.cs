@@ -5,8 +5,11 @@ public class ShowCrytical : MonoBehaviour {
  	// Use this for initialization
 	void Start () 
 	{
-        // Runs before the null check in Update, so Mansion.Main has to exist when this starts.
-        GetComponent<ShowValue>().SetValue((int)Mansion.Main.expPill);
+        // Runs before the null check in Update, so Mansion.Main is checked here as well.
+        if(Mansion.Main != null)
+        {
+            GetComponent<ShowValue>().SetValue((int)Mansion.Main.expPill);
+        }
 
 	}
 	

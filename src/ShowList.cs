@@ -39,9 +39,10 @@ public class ShowList : MonoBehaviour {
             SubList.SetActive(!SubList.activeInHierarchy);
         } else if (Sublist_String != null && !Sublist_String.Equals(string.Empty)) {
             GameObject _obj;
-            // A missing child throws here rather than reaching the null check. The lookup needs
+            // A missing child leaves _obj null, so the null check skips the toggle. The lookup needs
             // "Panel1" in the scene.
-            _obj = GameObject.Find("Panel1").transform.FindChild(Sublist_String).gameObject;
+            Transform _child = GameObject.Find("Panel1").transform.FindChild(Sublist_String);
+            _obj = _child != null ? _child.gameObject : null;
             if (_obj != null) {
                 _obj.SetActive(!_obj.activeSelf);
             }

@@ -152,6 +152,7 @@ public class Skill : MonoBehaviour
 
                     if (m_fx_casting.Count != 0)
                     {
+                        CastingDuration = 0f;
                         foreach (GameObject obj in m_fx_casting)
                         {
                             if (obj != null)
@@ -201,6 +202,7 @@ public class Skill : MonoBehaviour
                 break;
             case STATE.CASTED:
                 {
+                    CastingDuration = 0f;
                     foreach (FX_CASTED fx in m_fx_casted)
                     {
                         if (fx.fx_casted != null)
@@ -670,6 +672,7 @@ public class Skill : MonoBehaviour
 
                 case BaseEquip.EFFECTCONDITION.血量减少:
                     {
+                        count = (int)(1 / (mSkill.conditionValue * 0.01));
                         foreach (GameObject tgt in CastingTargets)
                         {
                             tgt.GetComponent<GuarderLogic>().CheckHpPercent += CheckHpPercent;
@@ -1061,7 +1064,8 @@ public class Skill : MonoBehaviour
                         // System.Random.Next excludes its upper bound, so the index stays inside
                         // AssistantObj.
                         int rdNums1 = random1.Next(0, Room.Instance().AssistantObj.Count);
-                        targets.Add(Room.Instance().AssistantObj[rdNums1]);
+                        if (Room.Instance().AssistantObj.Count > 0)
+                            targets.Add(Room.Instance().AssistantObj[rdNums1]);
 
                     }
                     else
@@ -1308,8 +1312,8 @@ public class Skill : MonoBehaviour
                 foreach (GameObject tgt in Room.Instance().People)
                 {
                     if (Room.Instance().SkillTarget_Select.GetComponent<GuarderLogic>().Group == tgt.GetComponent<GuarderLogic>().Group
-                        && tgt.transform.parent.parent.localPosition.x == loc.x && Math.Abs(tgt.transform.parent.parent.localPosition.y - loc.y) < 2 * HalfHeight
-                        || tgt.transform.parent.parent.localPosition.y == loc.y && Math.Abs(tgt.transform.parent.parent.localPosition.x-loc.x) < 2 * HalfWidth)
+                        && (tgt.transform.parent.parent.localPosition.x == loc.x && Math.Abs(tgt.transform.parent.parent.localPosition.y - loc.y) < 2 * HalfHeight
+                        || tgt.transform.parent.parent.localPosition.y == loc.y && Math.Abs(tgt.transform.parent.parent.localPosition.x-loc.x) < 2 * HalfWidth))
                     {
                         Target.Add(tgt);
                     }
@@ -1333,7 +1337,7 @@ public class Skill : MonoBehaviour
             case BaseEquip.TARGETTYPE.小交叉:
                 foreach (GameObject tgt in Room.Instance().People)
                 {
-                    if (tgt.transform.position.x <= loc.x + HalfWidth &&
+                    if (tgt.transform.parent.parent.localPosition.x <= loc.x + HalfWidth &&
                          tgt.transform.parent.parent.localPosition.y <= loc.y+ HalfHeight &&
                          tgt.transform.parent.parent.localPosition.x >= loc.x - HalfWidth &&
                          tgt.transform.parent.parent.localPosition.y >= loc.y - HalfHeight )
@@ -1357,7 +1361,7 @@ public class Skill : MonoBehaviour
             case BaseEquip.TARGETTYPE.目标六格:
                 foreach (GameObject tgt in Room.Instance().People)
                 {
-                    if (tgt.transform.position.x <= loc.x + HalfWidth &&
+                    if (tgt.transform.parent.parent.localPosition.x <= loc.x + HalfWidth &&
                          tgt.transform.parent.parent.localPosition.y <= loc.y + HalfHeight &&
                          tgt.transform.parent.parent.localPosition.x >= loc.x - HalfWidth &&
                          tgt.transform.parent.parent.localPosition.y >= loc.y - HalfHeight )
@@ -1490,6 +1494,10 @@ public class Skill : MonoBehaviour
 
                 for (int i = 0; i < rdTargetCount; i++)
                 {
+                    if (FriendObj.Count == 0)
+                    {
+                        break;
+                    }
                     int rdnum = UnityEngine.Random.Range(0, FriendObj.Count);
                     Target.Add(FriendObj[rdnum]);
                     FriendObj.RemoveAt(rdnum);
@@ -1945,7 +1953,8 @@ public class Skill : MonoBehaviour
                         {
                             System.Random random1 = GameHelper.RandomSource;
                             int rdNums1 = random1.Next(0, Room.Instance().AssistantDate.Count);
-                            targets.Add(Room.Instance().AssistantDate[rdNums1].gameObject);
+                            if (Room.Instance().AssistantDate.Count > 0)
+                                targets.Add(Room.Instance().AssistantDate[rdNums1].gameObject);
                         }
                         else
                         {
@@ -2253,22 +2262,20 @@ public class Skill : MonoBehaviour
             {
                 return false;
             }
-            else
+        }
+
+        int TargetIndex = 0;
+        // A cast is rejected only when every effect list is empty. TargetIndex counts
+        // empty lists, and the method returns false once that count equals the number of
+        // lists.
+        foreach (List<GameObject> effectTargets in Targets)
+        {
+            if (effectTargets.Count == 0)
             {
-                int TargetIndex = 0;
-                // A cast is rejected only when every effect list is empty. TargetIndex counts
-                // empty lists, and the method returns false once that count equals the number of
-                // lists.
-                foreach (List<GameObject> effectTargets in Targets)
+                TargetIndex++;
+                if (TargetIndex == Targets.Count)
                 {
-                    if (effectTargets.Count == 0)
-                    {
-                        TargetIndex++;
-                        if (TargetIndex == Targets.Count)
-                        {
-                            return false;
-                        }
-                    }
+                    return false;
                 }
             }
         }
@@ -3197,6 +3204,21 @@ public class Skill : MonoBehaviour
             case BaseEquip.EFFECTCONDITION.被攻击:
                 {
                    foreach (GameObject tgt in CastingTargets)
+                   {
+                        if (tgt == null)
+                        {
+                            continue;
+                        }
+                        if (IsPassive)
+                        {
+                            tgt.GetComponent<GuarderLogic>().HurtLaterEvent -= GetProbability;
+                        }
+                        else
+                        {
+                            tgt.GetComponent<GuarderLogic>().HurtLaterEvent -= StrightWork;
+                        }
+                   }
+                   foreach (GameObject tgt in CastingTargets)
 				   {
 						if (tgt == null)
                         {
@@ -3268,6 +3290,21 @@ public class Skill : MonoBehaviour
             case BaseEquip.EFFECTCONDITION.每N步数:
                 {
                     Room.Instance().StepChangeEvent -= CheckStepEvent;
+                }
+                break;
+            case BaseEquip.EFFECTCONDITION.敌军死亡1人:
+                {
+                    foreach (GameObject myself in CastingTargets)
+                    {
+                        foreach (GameObject tgt in Room.Instance().People)
+                        {
+                            GuarderLogic tgtGl = tgt.GetComponent<GuarderLogic>();
+                            if (tgtGl.Group != myself.GetComponent<GuarderLogic>().Group)
+                            {
+                                tgtGl.DeadEvent -= StrightWorkVoid;
+                            }
+                        }
+                    }
                 }
                 break;
         }
@@ -3641,7 +3678,6 @@ public class Skill : MonoBehaviour
     /// <returns></returns>
     private bool CheckHpPercent(float percent)
     {
-         count = (int)(1 / mSkill.conditionValue * 0.01);
         if (percent <= mSkill.conditionValue * 0.01 * count)
         {
             Casting();

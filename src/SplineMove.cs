@@ -29,8 +29,8 @@ public class SplineMove : MonoBehaviour
 
     void Update()
     {
-        // Stops at v[precision - 2]; the end point itself is never applied.
-        if (idx < precision - 1)
+        // Stops at v[precision - 1], the end point of the curve.
+        if (idx < precision)
         {
             transform.localPosition = v[idx];
             idx++;

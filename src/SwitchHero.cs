@@ -56,9 +56,6 @@ public class SwitchHero : MonoBehaviour
     {
        // 交换的怪物，技能CD的问题和交换前一样
         List<ushort>[] skillcd = new List<ushort>[3];
-        // The remaining switch count is decremented but never taken below zero.
-        if ( Room.Instance().SwitchHeroTimes > 0 )
-            Room.Instance().SwitchHeroTimes--;
         int _swapIndex = 0;
         // Finds the clicked guard's formation slot and swaps it with slot 0, so the chosen guard
         // becomes the hero and the old hero takes its slot.
@@ -73,6 +70,11 @@ public class SwitchHero : MonoBehaviour
                 break;
             }
         }
+        if ( _swapIndex <= 0 || _swapIndex >= Mansion.Main.Formation.Length )
+            return;
+        // The remaining switch count is decremented but never taken below zero.
+        if ( Room.Instance().SwitchHeroTimes > 0 )
+            Room.Instance().SwitchHeroTimes--;
 
         // Cooldowns are captured before the hero is removed, because removing and rebuilding it
         // creates fresh skill state.

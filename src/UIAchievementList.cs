@@ -62,8 +62,8 @@ public class UIAchievementList : MonoBehaviour
 
             GameObject obj = Instantiate(PrefabAchievement.gameObject) as GameObject;
             // The name starts with a running index so that the sorted grid keeps the server order.
-            // Example: the third entry of type 5 is named "35".
-            obj.name = (++index).ToString() + inst.type.ToString();
+            // Example: the third entry, of type 声名鹊起, is named "0000000003_声名鹊起".
+            obj.name = (++index).ToString("D10") + "_" + inst.type.ToString();
             obj.transform.parent = Grid.transform;
             obj.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
             obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);

@@ -37,10 +37,10 @@ public class UIActionData : MonoBehaviour
         if (curNum < actionData.maxNum)
         { 
             System.TimeSpan ts = System.DateTime.Now - actionData.lastUseTime;
-            // Regeneration is computed only for display and uses the minutes component of the
-            // elapsed span, integer-divided by raiseTime. Example: 25 minutes with raiseTime 10
+            // Regeneration is computed only for display and uses the whole elapsed minutes of the
+            // span, integer-divided by raiseTime. Example: 25 minutes with raiseTime 10
             // and raiseNum 1 adds 2. The result is capped at maxNum.
-            curNum = actionData.curNum + (ts.Minutes / actionData.raiseTime) * actionData.raiseNum;
+            curNum = actionData.curNum + ((int)ts.TotalMinutes / actionData.raiseTime) * actionData.raiseNum;
             if (curNum > actionData.maxNum)
             {
                 curNum = actionData.maxNum;

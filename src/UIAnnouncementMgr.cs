@@ -145,7 +145,7 @@ public class UIAnnouncementMgr : MonoBehaviour
         foreach (KeyValuePair<string, string> KV in sListActivites)
         {
             GameObject obj = Instantiate(PrefabActivites.gameObject) as GameObject;
-            obj.transform.parent = Grid.transform;
+            obj.transform.parent = GridActivites.transform;
             obj.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
             obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 
@@ -171,8 +171,8 @@ public class UIAnnouncementMgr : MonoBehaviour
         }
         foreach (KeyValuePair<string, string> KV in sListSystem)
         {
-            GameObject obj = Instantiate(PrefabActivites.gameObject) as GameObject;
-            obj.transform.parent = Grid.transform;
+            GameObject obj = Instantiate(PrefabSystem.gameObject) as GameObject;
+            obj.transform.parent = GridSystem.transform;
             obj.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
             obj.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
 

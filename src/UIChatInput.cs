@@ -151,7 +151,7 @@ public class UIChatInput : MonoBehaviour
             return string.Empty;
         }
 
-        string[] textlist = text.Split('-');
+        string[] textlist = text.Split(new char[] { '-' }, 2);
         if (textlist.Length < 2)
         {
             return string.Empty;

@@ -73,6 +73,7 @@ public class UICorpsOption : MonoBehaviour
         // any time through the static field.
         if (NewCorpsData != null)
         {
+            ClearHero();
             // The screen edits a clone, and the source is consumed so the load runs only once.
             mCorpsData = NewCorpsData.Clone();
             NewCorpsData = null;

@@ -884,7 +884,7 @@ public class FightMsg
         uint rank = 0;
         for (int i = 0; i < Mansion.Main.corpsData.Ranking.Length; ++i)
         {
-            if (Mansion.Main.corpsData.Ranking[i].Name.Equals(enemyName))
+            if (Mansion.Main.corpsData.Ranking[i] != null && Mansion.Main.corpsData.Ranking[i].Name.Equals(enemyName))
             {
                 rank = Mansion.Main.corpsData.Ranking[i].Rank;
                 break;

@@ -157,7 +157,7 @@ public class UICorpsRank : MonoBehaviour
 			// races clear it.
 			sLastFriendCorps = sFriendCorps;
 
-			CorpsRaceMgr.Instance().Init(corpsDatas, CorpsRaceMgr.RACE_TYPE.RANK);
+			CorpsRaceMgr.Instance().Init(corpsDatas, CorpsRaceMgr.RACE_TYPE.FRIEND);
 		}
 		else
 		{
@@ -169,7 +169,7 @@ public class UICorpsRank : MonoBehaviour
 					continue;
 
 				// Finds the chosen opponent by name; nothing starts if no grid matches.
-				if (RankGrids[i].InstCorpsRank.Name.Equals(name))
+				if (RankGrids[i].InstCorpsRank != null && RankGrids[i].InstCorpsRank.Name.Equals(name))
 				{
 					CorpsRank[] corpsDatas = new CorpsRank[2];
 					corpsDatas[0] = new CorpsRank();
@@ -212,6 +212,7 @@ public class UICorpsRank : MonoBehaviour
 		corpsDatas[0].Lv = Mansion.Main.lv;
 		corpsDatas[0].Corps = Mansion.Main.corpsData;
 		corpsDatas[1] = sFriendCorps;
+		sLastFriendCorps = sFriendCorps;
 
 		CorpsRaceMgr.Instance().Init(corpsDatas, CorpsRaceMgr.RACE_TYPE.FRIEND);
 	}

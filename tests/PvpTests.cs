@@ -256,6 +256,40 @@ public class PvpTests
     }
 
     [Fact]
+    public void FriendRaceTakesNoRankAndNoReward()
+    {
+        string friendName = "racefriend" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        GameServer.Player friend = Servers.Game.CreatePlayer(friendName, "pw", friendName);
+        friend.Mansion.corpsData.Rank = 1;
+        GameServer.Player player = Enter("race");
+        ulong money = Mansion.Main.money;
+        UICorpsRank.sFriendCorps = null;
+        UICorpsRank ranking = View<UICorpsRank>("CorpsRank");
+        Engine.Until(() => Mansion.Main.corpsData.Ranking.Any(r => r?.Name == friendName), "the ranking with the friend");
+        uint rank = player.Mansion.corpsData.Rank;
+        ranking.SendMessage("Close");
+        Engine.Until(() => UICorpsRank.Instance == null, "the ranking closed");
+
+        CommunicationMsg.Instance().SubmitShowFriendCorps(friendName);
+        Engine.Until(() => Application.loadedLevelName == "Doujiang-select", "the friend's corps");
+        UICorpsRank screen = View<UICorpsRank>("CorpsRank");
+        screen.FriendCorps = View<UICorpsRankGird>("Friend");
+        Engine.Until(() => screen.FriendCorps.InstCorpsRank != null, "the friend's entry");
+        screen.FriendCorps.gameObject.SendMessage("RaceStart");
+        Engine.Until(() => Application.loadedLevelName == "Doujiang-fright", "the race");
+        CorpsRaceMgr.Instance().mRaceState = CorpsRaceMgr.RACE_STATE.FAST_RACE;
+        CorpsRaceMgr.Instance().RaceOver(1);
+        Engine.Until(() =>
+        {
+            CorpsRaceMgr.Instance().Update();
+            return CorpsRaceMgr.Instance().mRaceState == CorpsRaceMgr.RACE_STATE.RACE_OVER;
+        }, "the race's end");
+        Engine.Frames(10);
+        Assert.Equal(new ulong[] { money, money }, new[] { Mansion.Main.money, player.Mansion.money });
+        Assert.Equal(new uint[] { rank, 1 }, new[] { player.Mansion.corpsData.Rank, friend.Mansion.corpsData.Rank });
+    }
+
+    [Fact]
     public void PlunderTakesAnUndefendedMineOnce()
     {
         GameServer.Player player = Enter("plunder", m => m.CurVipInfo.vipContext = GameServer.Server.VipLevel(1));

@@ -108,19 +108,21 @@ public class UICorpsRankGird : MonoBehaviour
 		for (int i = 0; i < SptIcon.Length; i++)
 		{
 			//计算有效英雄的数量
+			bool found = false;
 			for (; j < InstCorpsRank.Corps.MemberInfos.Length; j++)
 			{
 				if (!string.IsNullOrEmpty(InstCorpsRank.Corps.MemberInfos[j].HeroName))
 				{
 					//需要知道是1号刺客,不能是0号.
 					j++;
+					found = true;
 					break;
 				}
 			}
 
-			// When the members run out, j-1 points at the last member again, and icons past that
-			// are hidden only if its name is empty.
-			if (j > 0 && !string.IsNullOrEmpty(InstCorpsRank.Corps.MemberInfos[j - 1].HeroName))
+			// When the members run out, no member was found for this icon, and icons past that
+			// are hidden.
+			if (found && j > 0 && !string.IsNullOrEmpty(InstCorpsRank.Corps.MemberInfos[j - 1].HeroName))
 			{
 				if (SptIcon[i] != null)
 				{

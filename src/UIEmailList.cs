@@ -92,8 +92,8 @@ public class UIEmailList : MonoBehaviour
             GameObject instObject = Instantiate(PrefabEmailSystem.gameObject) as GameObject;
             // The row name is a counter followed by the send date. Sorting runs by name, and
             // DeleteEmail finds a row by the date part. For example, the third system email is
-            // named "3" followed by its date text.
-            instObject.name = (++systemEmailCount).ToString() + email.sendDate.ToString();
+            // named "0000000003" followed by its date text.
+            instObject.name = (++systemEmailCount).ToString("D10") + email.sendDate.ToString();
             instObject.transform.parent = GridSystem.transform;
             instObject.transform.localPosition = new Vector3(0, 0, 0);
             instObject.transform.localScale = new Vector3(1, 1, 1);
@@ -106,7 +106,7 @@ public class UIEmailList : MonoBehaviour
         else
         {
             GameObject instObject = Instantiate(PrefabEmailUser.gameObject) as GameObject;
-            instObject.name = (++userEmailCount).ToString() + email.sendDate.ToString();
+            instObject.name = (++userEmailCount).ToString("D10") + email.sendDate.ToString();
             instObject.transform.parent = GridUser.transform;
             instObject.transform.localPosition = new Vector3(0, 0, 0);
             instObject.transform.localScale = new Vector3(1, 1, 1);

@@ -220,10 +220,11 @@ public class UIEquipHouse : MonoBehaviour
         {
             return;
         }
-        // An item that has an owner shows an error, but the sale request is still sent.
+        // An item that has an owner shows an error, and no sale request is sent.
         if (!string.IsNullOrEmpty(CurItem.ownerName))
         {
             UIShowMsgError.Instance.OnShowErrorInfo(9039);
+            return;
         }
         CharacterMsg.Instance().SubmitSaleEquip(CurItem.Item.key);
     }

@@ -272,6 +272,15 @@ public class HeroTests
         Assert.Equal(2, player.Mansion.GetHero("张飞").instWeapon.Lv);
         Assert.Equal(Mansion.Main.money, player.Mansion.money);
         Assert.Empty(player.Mansion.EquipList);
+
+        // The worn jewelry can't be sold: the server's spare of the same name stays.
+        player.Mansion.AddEquip("玉佩", 1);
+        UIEquipHouse.CurItem = guan.instEquips[0];
+        Screen<UIEquipHouse>("EquipHouse").SendMessage("SaleEquip");
+        Assert.Equal(NetMsgError.Instance().GetError(9039), Servers.ShownError());
+        Screen<UIEquipHouse>("EquipHouse").SendMessage("EquipLvUp");
+        Engine.Until(() => guan.instEquips[0].Lv == 2, "the jewelry level");
+        Assert.Contains("玉佩", player.Mansion.EquipList.Keys);
     }
 
     [Fact]

@@ -153,7 +153,7 @@ public class UIGiftData : MonoBehaviour
             LbReward.text = reward.ToString();
         }
 
-        if (LbUseValue != null)
+        if (LbUseValue != null && OwnerPlan != null)
         {
             
             string tempS = InstData.gift.useValue.ToString();

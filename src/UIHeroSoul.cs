@@ -97,8 +97,8 @@ public class UIHeroSoul : UIItem
 
 			if (bc != null)
 			{
-				// Level 1 preview is made once; an already set InstChar is kept.
-				if (UIHero != null && UIHero.InstChar == null)
+				// Level 1 preview is made once; an already set InstChar is kept while it shows this hero.
+				if (UIHero != null && (UIHero.InstChar == null || !strCharName.Equals(UIHero.InstChar.name)))
 				{
 					InstCharacter inst = new InstCharacter();
 					inst.Create(bc);
@@ -189,14 +189,14 @@ public class UIHeroSoul : UIItem
 				{
 					// Upgrade hint needs the owned soul count to reach the next grade's
 					// requirement.
-					if (gi.count >= countQualityUp)
+					if (countQualityUp > 0 && gi.count >= countQualityUp)
 					{
 						if (!ShowQualityLvUp.activeInHierarchy)
 						{
 							ShowQualityLvUp.SetActive(true);
 						}
 					}
-					else if (gi.count < countQualityUp)
+					else
 					{
 						if (ShowQualityLvUp.activeInHierarchy)
 						{

@@ -88,6 +88,14 @@ public class UIItemSynthesis : MonoBehaviour
 			// This cast relies on every fragment-type base item being a SynthesisData; any other
 			// type throws here.
 			InstData = (SynthesisData)UIItem.sCurInstItem.baseItem;
+			curMaterialIndex = 0;
+			for (int i = 0; i < mSelectItems.Length; ++i)
+			{
+				if (mSelectItems[i] != null)
+				{
+					mSelectItems[i].Clear();
+				}
+			}
 		}
 	}
 	void UpdateUI()
@@ -251,14 +259,17 @@ public class UIItemSynthesis : MonoBehaviour
 						}
 					}
 
-					// Resetting the tweens every frame holds the slots at their start pose until
+					// Resetting idle tweens every frame holds the slots at their start pose until
 					// ShowFx plays them.
 					UITweener[] uits = mCurMaterialGroup[i].GetComponentsInChildren<UITweener>();
 					if (uits != null)
 					{
 						foreach (UITweener uit in uits)
 						{
-							uit.Reset();
+							if (!uit.enabled)
+							{
+								uit.Reset();
+							}
 						}
 					}
 				}
@@ -499,7 +510,7 @@ public class UIItemSynthesis : MonoBehaviour
 	public GameObject FxPrefab;
 	/// <summary>
 	/// Spawns the craft effect showing the target item and restarts every slot tween. Update resets
-	/// those tweens on the next frame.
+	/// those tweens once they stop.
 	/// </summary>
 	public void ShowFx()
 	{

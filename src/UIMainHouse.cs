@@ -136,6 +136,7 @@ public class UIMainHouse : MonoBehaviour {
 				{
 					continue;
 				}
+				return true;
 			}
 		}
 		return false;

@@ -63,14 +63,14 @@ public static class Scenes
         return box;
     }
 
-    /// <summary>The mansion's level-up popup: the last level's data and the level reached.</summary>
+    /// <summary>The mansion's level-up popup: the level reached and the next level's data.</summary>
     static GameObject MansionUpdate()
     {
         GameObject popup = EngineLoop.Prefab("MsgMansion");
-        foreach (bool last in new[] { true, false })
+        foreach (bool reached in new[] { true, false })
         {
-            UIMansionUpdate view = Child(popup, last ? "Last" : "Reached").AddComponent<UIMansionUpdate>();
-            view.ShowCurLvData = last;
+            UIMansionUpdate view = Child(popup, reached ? "Reached" : "Next").AddComponent<UIMansionUpdate>();
+            view.ShowCurLvData = reached;
             view.LbLv = Label(view.gameObject, "LbLv");
             view.LbHeroCount = Label(view.gameObject, "LbHeroCount");
             view.LbMMCount = Label(view.gameObject, "LbMMCount");

@@ -83,15 +83,15 @@ public class UIMansionUpdate : MonoBehaviour
         {
             // Reference comparison: the labels are rewritten only when the static data object is
             // swapped, not when its fields change in place.
-            if (LastLvData == mCurData)
+            if (CurLvData == mCurData)
                 return;
-            mCurData = LastLvData;
+            mCurData = CurLvData;
             if (mCurData == null)
                 return;
         }
         else
         {
-            // When showing the next level, UpdateLvData is read instead of LastLvData; a null
+            // When showing the next level, UpdateLvData is read instead of CurLvData; a null
             // value keeps the labels as they were.
             if (UpdateLvData == mCurData)
                 return;

@@ -102,7 +102,7 @@ public class HouseTests
         Assert.Equal(new uint[] { 2, 0, 2000 }, new[] { player.Mansion.lv, player.Mansion.exp, player.Mansion.expMax });
         Engine.Frames(1);
         UIMansionUpdate[] popup = UIShowMsgError.Instance.GetComponentsInChildren<UIMansionUpdate>();
-        Assert.Equal(new[] { "1", "5", "2", "2", "6", "3" }, new[] { popup[0].LbLv.text, popup[0].LbHeroCount.text, popup[0].LbMMCount.text, popup[1].LbLv.text, popup[1].LbHeroCount.text, popup[1].LbMMCount.text });
+        Assert.Equal(new[] { "2", "6", "3", "3", "7", "4" }, new[] { popup[0].LbLv.text, popup[0].LbHeroCount.text, popup[0].LbMMCount.text, popup[1].LbLv.text, popup[1].LbHeroCount.text, popup[1].LbMMCount.text });
     }
 
     [Fact]

@@ -361,6 +361,8 @@ public class UIMapLevel : MonoBehaviour
         int unlockIndex = Mansion.PvEStageInfo.GetUnlockIndex(unlockMap, unlockLevel);
         Dictionary<int, Mansion.PvEStageInfo.FightMarkInfo> pveMarks = Mansion.Main.pveStageInfo.fightMarks;
         int nowIndex = Mansion.PvEStageInfo.GetUnlockIndex(MapIndex, Index);
+        if (IsHero)
+            unlockIndex--;
 
         if (nowIndex > unlockIndex)
         {

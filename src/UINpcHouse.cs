@@ -1306,10 +1306,11 @@ public class UINpcHouse : MonoBehaviour
 		{
 			return;
 		}
-		// The error shows when the item has an owner, but the sale request is still sent.
+		// The error shows when the item has an owner, and the sale request is not sent.
 		if (!string.IsNullOrEmpty(Jewelry.InstItem.ownerName))
 		{
 			UIShowMsgError.Instance.OnShowErrorInfo(9039);
+			return;
 		}
 		CharacterMsg.Instance().SubmitSaleEquip(Jewelry.InstItem.Item.key);
 	}
@@ -1323,6 +1324,7 @@ public class UINpcHouse : MonoBehaviour
 		if (!string.IsNullOrEmpty(Amulet.InstItem.ownerName))
 		{
 			UIShowMsgError.Instance.OnShowErrorInfo(9039);
+			return;
 		}
 		CharacterMsg.Instance().SubmitSaleEquip(Amulet.InstItem.Item.key);
 	}
@@ -1336,6 +1338,7 @@ public class UINpcHouse : MonoBehaviour
 		if (!string.IsNullOrEmpty(Boots.InstItem.ownerName))
 		{
 			UIShowMsgError.Instance.OnShowErrorInfo(9039);
+			return;
 		}
 		CharacterMsg.Instance().SubmitSaleEquip(Boots.InstItem.Item.key);
 	}

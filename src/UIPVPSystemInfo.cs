@@ -104,9 +104,9 @@ public class UIPVPSystemInfo : MonoBehaviour {
             LbTotalPill.text = Mansion.Main.pvpSystemInfo.totalPill.ToString();	
         }
 
-        // Switches Next to Close on the last report. Because viewed reports are removed while the
-        // index grows, this compares a viewed count against the remaining count.
-        if (mCurNewEnemyIndex == Mansion.Main.pvpSystemInfo.newEnemyInfos.Count - 1) {
+        // Switches Next to Close on the last report. Because viewed reports are removed, the
+        // report on screen is the last one when it is the only one remaining.
+        if (Mansion.Main.pvpSystemInfo.newEnemyInfos.Count == 1) {
             if (BtnClosed != null) {
                 BtnClosed.SetActive(true);	
             }

@@ -41,11 +41,17 @@ public class UIPurchaseSpendGold : MonoBehaviour
             return;
         }
         // Rebuilds only when the child count differs from Goods, so an empty Goods list with no
-        // children adds nothing; existing children are never cleared, so a later size change
-        // appends a full second set.
+        // children adds nothing; on a size change existing children are removed before a new
+        // set is added.
         if (Goods.Count == Grid.transform.childCount)
         {
             return;
+        }
+        for (int i = Grid.transform.childCount - 1; i >= 0; --i)
+        {
+            Transform old = Grid.transform.GetChild(i);
+            old.parent = null;
+            GameObject.Destroy(old.gameObject);
         }
         VipInfo.InstInfo inst = Mansion.Main.CurVipInfo.instInfos[14u];
         int INDEX = 0;

@@ -206,10 +206,17 @@ public class UIPvPDefendInfo : MonoBehaviour
             return;
         }
         // The revenge list rebuilds only when the enemy count differs from the child count, and
-        // old rows are kept, so a change in count appends another full set.
+        // old rows are removed first, so a change in count leaves one full set.
         if (Mansion.Main.pvpSystemInfo.enemies.Count == GridRegevenge.transform.childCount)
         {
             return;
+        }
+
+        for (int i = GridRegevenge.transform.childCount - 1; i >= 0; i--)
+        {
+            Transform oldRow = GridRegevenge.transform.GetChild(i);
+            oldRow.parent = null;
+            GameObject.Destroy(oldRow.gameObject);
         }
 
         int index = 0;
@@ -270,16 +277,19 @@ public class UIPvPDefendInfo : MonoBehaviour
             return;
         }
 
-        // Without guard data the start is deferred, and Update completes it once the guard and
+        // Without guard or hero data the start is deferred, and Update completes it once the guard and
         // hero requests have filled in.
-        if (BaseCharacter.GuardList.Count > 0)
+        if (BaseCharacter.GuardList.Count > 0 && BaseCharacter.CharacterList.Count > 0)
         {
             FightMsg.Instance().SubmitPVPStart(GetPvPAttackerInfo());
         }
         else
         {
             mbWaitStartPVP = true;
-            CharacterMsg.Instance().SubmitGetNpcGuard();
+            if (BaseCharacter.GuardList.Count == 0)
+            {
+                CharacterMsg.Instance().SubmitGetNpcGuard();
+            }
         }
     }
 

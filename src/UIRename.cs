@@ -71,6 +71,8 @@ public class UIRename : MonoBehaviour
 			IptName.enabled = false;
 		}
 		
+		sCurUIRename = this;
+		
 		// The last character of the label text is dropped before sending, so the label must hold
 		// at least one character beyond the name.
 		CharacterMsg.Instance().SubmitRenameServant(UIChar.InstChar.name, LbNewName.text.Remove(LbNewName.text.Length - 1));
@@ -80,7 +82,7 @@ public class UIRename : MonoBehaviour
 	{
 		if (sCurUIRename.IptName != null)
 		{
-			sCurUIRename.IptName.enabled = false;
+			sCurUIRename.IptName.enabled = true;
 		}
 		
 		if (sCurUIRename.BtnRename != null)

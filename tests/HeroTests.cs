@@ -376,6 +376,17 @@ public class HeroTests
         Assert.Equal(NetMsgError.Instance().GetError(9012), Servers.ShownError());
         Assert.Equal(string.Empty, Mansion.Main.GetServant("侍女0").byName);
 
+        // A name sent from the input (no button click first) is refused the same way, and the
+        // input takes a new name again.
+        UIRename typed = Screen<UIRename>("Typed");
+        typed.UIChar = rename.UIChar;
+        typed.LbNewName = rename.LbNewName;
+        typed.IptName = typed.gameObject.AddComponent<UIInput>();
+        Engine.Frames(1);
+        typed.SendMessage("OnSubmit");
+        Assert.False(typed.IptName.enabled);
+        Engine.Until(() => typed.IptName.enabled, "the input after the refusal");
+
         UIItemSynthesis synthesis = Screen<UIItemSynthesis>("ItemSynthesis");
         synthesis.InstData = (SynthesisData)BaseItem.SynthesisItemList["明珠碎片"];
         synthesis.SendMessage("Synthesis");

@@ -253,12 +253,14 @@ public class UIStoreList : MonoBehaviour
             return;
         }
 
-        // Rebuilds when the count differs, yet old rows are never removed first, so a count change
-        // on a filled grid adds a second set of rows.
+        // Rebuilds when the count differs; old rows are removed first, so a count change on a
+        // filled grid replaces the rows.
         if(StoreData.FunctionList.Count == Grid.transform.childCount)
         {
             return;
         }
+
+        ClearPointItem();
 
         int key = 0;
         foreach (var kv in StoreData.FunctionList)
@@ -295,6 +297,8 @@ public class UIStoreList : MonoBehaviour
         {
             return;
         }
+
+        ClearPointItem();
 
         int key = 0;
         foreach (var kv in StoreData.FightList)
@@ -522,9 +526,12 @@ public class UIStoreList : MonoBehaviour
 
                     string itemName = kv.Key.Split('X')[0];
 
-                    // Indexer lookup, so a key missing from ItemList throws instead of skipping
-                    // the row.
-                    item.GetComponent<UIItem>().baseItem = BaseItem.ItemList[itemName];
+                    // A key missing from ItemList leaves the row's item unset.
+                    BaseItem itemInst = null;
+                    if(BaseItem.ItemList.TryGetValue(itemName, out itemInst))
+                    {
+                        item.GetComponent<UIItem>().baseItem = itemInst;
+                    }
                 }
 
                 if(soul != null)

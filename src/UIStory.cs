@@ -96,6 +96,7 @@ public class UIStory : MonoBehaviour
     {
         OnStoryEnd = null;
         mStory = null;
+        mWaite = false;
         gameObject.SetActive(false);
         mMask = 0;
     }

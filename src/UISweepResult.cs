@@ -144,7 +144,7 @@ public class UISweepResult : MonoBehaviour
                     items[i].gameObject.SetActive(false);
                 }
 
-                Transform numberTF = souls[i].transform.Find("NUMBER");
+                Transform numberTF = souls[i] != null ? souls[i].transform.Find("NUMBER") : null;
                 if(numberTF != null)
                 {
                     UILabel number = numberTF.gameObject.GetComponent<UILabel>();
@@ -164,7 +164,7 @@ public class UISweepResult : MonoBehaviour
                     souls[i].gameObject.SetActive(false);
                 }
 
-                Transform numberTF = items[i].transform.Find("NUMBER");
+                Transform numberTF = items[i] != null ? items[i].transform.Find("NUMBER") : null;
                 if(numberTF != null)
                 {
                     UILabel number = numberTF.gameObject.GetComponent<UILabel>();

@@ -75,12 +75,12 @@ public class UIUnlockGameFunc : MonoBehaviour {
 	}
 	
 	private void OnUnlock() {
-		// Unlocking only goes ahead when a clone object exists, and this component never sets
+		// A clone object is cleaned up only when one exists, and this component never sets
 		// mCloneUnlock.
-		if (mCloneUnlock == null) return;
-		
-		mCloneUnlock.SetActive(false);
-		Destroy(mCloneUnlock);
+		if (mCloneUnlock != null) {
+			mCloneUnlock.SetActive(false);
+			Destroy(mCloneUnlock);
+		}
 		
 		if (LockObject != null) {
 			LockObject.SetActive(false);	

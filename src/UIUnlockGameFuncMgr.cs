@@ -10,6 +10,10 @@ public class UIUnlockGameFuncMgr : MonoBehaviour {
 	
 	private List<UIUnlockGameFunc> mUnlockFuncList = new List<UIUnlockGameFunc>();
 	
+	void Awake () {
+		Instance = this;
+	}
+	
 	// Use this for initialization
 	void Start () {
 	}

@@ -175,6 +175,7 @@ public class dila_ctrl : MonoBehaviour {
 		// With time left, passing the target count fails at once; reaching exactly the target
 		// counts as success only when time runs out.
 		if(remainTime > 0 && dila_count > RedNum){
+			isBg = false;
 			UIPrison.Instance.TeachOver(false);
 			report.SetActive(true);
             shibai.SetActive(true);

@@ -35,6 +35,7 @@ public class doorLogic : MonoBehaviour {
 		}
 		// 关闭门
 		if (close) {
+			close = false;
 			_close();
 		}
 		// 打开门
@@ -59,8 +60,8 @@ public class doorLogic : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Runs every frame while close is set, so the tweens are appended to tws again each frame and
-	/// the group-0 tweens are reset repeatedly.
+	/// Runs once on the frame after Close is called; appends the tweens to tws and resets the
+	/// group-0 tweens.
 	/// </summary>
 	private void _close(){
 		((BoxCollider)GetComponent<BoxCollider>()).enabled = false;

@@ -22,7 +22,7 @@ public class reliveFx : MonoBehaviour {
 			alpha = true;
 		}
 		
-		if (!twAlpha.enabled) {
+		if (alpha && !twAlpha.enabled) {
 			Destroy(transform.parent.gameObject);
 		}
 	}

@@ -106,8 +106,9 @@ public class zhuanpan_ctrl : MonoBehaviour {
 	}
 
 	void OnClick() {
-		// IsBtnDown blocks another spin until the server result arrives.
-		if(!IsBtnDown && limTime > 0)
+		// IsBtnDown blocks another spin until the server result arrives, and isBg while the wheel
+		// turns to it.
+		if(!IsBtnDown && !isBg && limTime > 0)
 		{
 			a = 0;
 			speed = 250.0f;

@@ -283,6 +283,10 @@ public class PurchaseTests
         Engine.Until(() => wheel.JiangpingRoot.transform.childCount == 10, "the wheel's prizes");
         ulong money = Mansion.Main.money;
         UICamera.Click(wheel.gameObject);
+        // A second touch while the wheel still turns to the result asks for no other spin.
+        Engine.Until(() => TurntableData.ResultIndex != -1, "the wheel's result");
+        Engine.Frames(1);
+        UICamera.Click(wheel.gameObject);
         Engine.Until(() => wheel.tips.text != "", "the wheel's stop");
         Assert.Equal("恭喜您获得黄金共计 1000个黄金!", wheel.tips.text);
         Assert.Equal(money + 1000, Mansion.Main.money);

@@ -6,8 +6,11 @@ public class ShowRmb : MonoBehaviour
 	// Use this for initialization
 	void Start () 
 	{
-        // Mansion.Main has to exist at Start, because the null check is only in Update.
-        GetComponent<ShowValue>().SetValue((int)Mansion.Main.gold);
+        // Runs before the null check in Update, so Mansion.Main is checked here as well.
+        if(Mansion.Main != null)
+        {
+            GetComponent<ShowValue>().SetValue((int)Mansion.Main.gold);
+        }
 	}
 	
 	// Update is called once per frame

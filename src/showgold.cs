@@ -3,8 +3,10 @@ using UnityEngine;
 public class showgold : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
-		// Start reads Mansion.Main without the null guard that Update uses.
-		GetComponent<ShowValue>().SetValue((int)Mansion.Main.money);
+		// Start reads Mansion.Main with the null guard that Update uses.
+		if (Mansion.Main != null) {
+			GetComponent<ShowValue>().SetValue((int)Mansion.Main.money);
+		}
 	}
 	
 	// Update is called once per frame

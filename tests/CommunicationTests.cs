@@ -1,4 +1,4 @@
-// Tests of J28-J32, J34, J35: mail, friends, chat, announcements, gifts, achievements and sign-in,
+// Tests of mail, friends, chat, announcements, gifts, achievements and sign-in,
 // through their screens against the game server stand-in.
 using System.Linq;
 using UnityEngine;

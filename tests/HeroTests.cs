@@ -1,10 +1,10 @@
-// Tests of J5 to J11: the hero and item requests of CharacterMsg, sent from their screens and
+// Tests of the hero and item requests of CharacterMsg, sent from their screens and
 // answered by the game server stand-in.
 using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J5 to J11: tables and lists, recruiting, souls, hero development, weapons and
+/// <summary>Tables and lists, recruiting, souls, hero development, weapons and
 /// equipment, synthesis and renaming, against the game server stand-in.</summary>
 public class HeroTests
 {

@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J12-J16, J23 (mines), J27, J33, J36: formation, mansion, stove, prison, defence, mines, VIP, tasks, statistics.</summary>
+/// <summary>Formation, mansion, stove, prison, defence, mines, VIP, tasks, statistics.</summary>
 public class HouseTests
 {
     /// <summary>A player made on the server and changed there before it logs in through the login scene.</summary>

@@ -3,7 +3,7 @@ using MxNetwork;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J1 to J4: start, login, character creation, leave and reconnect.</summary>
+/// <summary>Start, login, character creation, leave and reconnect.</summary>
 public class LoginTests
 {
     [Fact]

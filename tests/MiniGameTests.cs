@@ -1,4 +1,4 @@
-// Tests of J38: an offline mini-game played from its start button to its result, and its replay.
+// Tests of an offline mini-game played from its start button to its result, and its replay.
 using UnityEngine;
 using Xunit;
 

@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J16 defence purchases, J19 recovery, J21 PvP store, J24 stores, J25 payment, J26 stamina
-/// and guards, J37 mini-games: the requests of PurchasetMsg.</summary>
+/// <summary>Defence purchases, recovery, PvP store, stores, payment, stamina and guards,
+/// mini-games: the requests of PurchasetMsg.</summary>
 public class PurchaseTests
 {
     /// <summary>A player made on the server and changed there before it logs in through the login scene.</summary>

@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J17, J18, J20, J27 (elite tries reset): PvE maps and levels, events, tutorial.</summary>
+/// <summary>PvE maps and levels, events, tutorial, elite tries reset.</summary>
 public class PveTests
 {
     static int s_accounts;

@@ -4,7 +4,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>J16 (defence test), J19, J21, J22, J23 (plunder): battles and their report, PvP, corps race, plunder.</summary>
+/// <summary>Defence test, battles and their report, PvP, corps race, plunder.</summary>
 public class PvpTests
 {
     /// <summary>A player made on the server with 关羽 in its formation and corps, logged in through the login scene.</summary>

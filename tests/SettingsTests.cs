@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J39: settings.</summary>
+/// <summary>Settings.</summary>
 public class SettingsTests
 {
     [Fact]

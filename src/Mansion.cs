@@ -350,7 +350,7 @@ public class Mansion
                 // indexes MapListInfo[map-1], so there must be at least as many map names as
                 // achievement entries. It searches MapAchievementList, which does not yet contain
                 // this entry, so only the return value sets curStartCount.
-                data.curStartCount = info.RefreshTotalStars((int)(i + 1), false);
+                data.curStartCount = info.RefreshTotalStars(i + 1, false);
                 info.MapAchievementList.Add(data);
             }
             return info;
@@ -731,7 +731,7 @@ public class Mansion
         pkt.Write(mansion.heroPoint);
         pkt.Write(mansion.heroCount);
         pkt.Write(mansion.mmCount);
-        pkt.Write((int)mansion.developRes);
+        pkt.Write(mansion.developRes);
         pkt.Write(mansion.BuyDefendFloorCount);
         pkt.Write(mansion.cureProductivity);
     }

@@ -594,17 +594,17 @@ public class Room : MonoBehaviour
                 string[] name = new string[2];
                 // Expects "sprite#label". Without a '#', name[1] is out of range.
                 name = al.StructionName.Split('#');
-                ((UISprite)mNpc[mNpc.Count - 1].transform.FindChild("Sprite").GetComponent<UISprite>()).spriteName = name[0];
-                ((UILabel)mNpc[mNpc.Count - 1].transform.FindChild("Lv").GetComponent<UILabel>()).text = name[1];
+                mNpc[mNpc.Count - 1].transform.FindChild("Sprite").GetComponent<UISprite>().spriteName = name[0];
+                mNpc[mNpc.Count - 1].transform.FindChild("Lv").GetComponent<UILabel>().text = name[1];
                 break;
             case BaseStage.NPC_TYPE.宝珠:
                 npc = AttachNpcToRoom(al, mNpc, "Item/ObjQuestItemBaoZhu", "Item/ObjQuestItemBaoZhu", isActive, null);
-                ((UISprite)mNpc[mNpc.Count - 1].transform.FindChild("Sprite").GetComponent<UISprite>()).spriteName = al.StructionName;
+                mNpc[mNpc.Count - 1].transform.FindChild("Sprite").GetComponent<UISprite>().spriteName = al.StructionName;
                 break;
             case BaseStage.NPC_TYPE.将魂:
                 npc = AttachNpcToRoom(al, mNpc, "Item/ObjJianghun", "Item/ObjJianghun", isActive, null);
 
-                UISprite sprite = mNpc[mNpc.Count - 1].transform.FindChild("Sprite").GetComponent<UISprite>() as UISprite;
+                UISprite sprite = mNpc[mNpc.Count - 1].transform.FindChild("Sprite").GetComponent<UISprite>();
                 // Drops the last two characters of the name to get the sprite name. Names shorter
                 // than 2 characters throw.
                 sprite.spriteName = al.StructionName.Remove(al.StructionName.Length - 2, 2);
@@ -619,7 +619,7 @@ public class Room : MonoBehaviour
             case BaseStage.NPC_TYPE.护符:
             case BaseStage.NPC_TYPE.饰品:
                 npc = AttachNpcToRoom(al, mNpc, "Item/ObjShiping", "Item/ObjShiping", isActive, null);
-                UISprite pspri = mNpc[mNpc.Count - 1].transform.FindChild("Sprite").GetComponent<UISprite>() as UISprite;
+                UISprite pspri = mNpc[mNpc.Count - 1].transform.FindChild("Sprite").GetComponent<UISprite>();
                 pspri.spriteName = al.bi.icon;
                 pspri.MakePixelPerfect();
                 UILabel plab = npc.GetComponentInChildren<UILabel>();
@@ -648,7 +648,7 @@ public class Room : MonoBehaviour
                     tmpsprite.spriteName = al.bi.icon;
                 }
                 tmpsprite.MakePixelPerfect();
-                GameObject suipian = mNpc[mNpc.Count - 1].transform.FindChild("suipian").gameObject as GameObject;
+                GameObject suipian = mNpc[mNpc.Count - 1].transform.FindChild("suipian").gameObject;
                 suipian.SetActive(true);
                 break;
             case BaseStage.NPC_TYPE.坟墓:
@@ -760,15 +760,15 @@ public class Room : MonoBehaviour
             MM.attribute.attribute = m;
             GameObject gb = GameDate.Instance().InitGameObj("ObjSkill", GameDate.ResType.UI, GameObject.Find("SkillManger").transform);
             MMskill = gb.GetComponent<Skill>();
-            MMskill.Initial(m.bsc.skills[1], ((Component)MM).gameObject);
-            MMskill.TargetConfirm(((Component)MM).gameObject);
+            MMskill.Initial(m.bsc.skills[1], MM.gameObject);
+            MMskill.TargetConfirm(MM.gameObject);
             MMskill.Prepare(false);
             MMskill.CastSkillNull += ShowMM;
             MMskill.CastedNull += ShowMMState;
             gb.name = "妹子技能" + MMskill.mSkill.name;
             CheckMMState();
         }
-        ((Component)MM).gameObject.GetComponent<SelectMMState>().ShowState(MMState);
+        MM.gameObject.GetComponent<SelectMMState>().ShowState(MMState);
     }
     private void CheckMMState()
     {
@@ -793,21 +793,21 @@ public class Room : MonoBehaviour
 
     private void ShowMM()
     {
-        ((Component)MM).gameObject.GetComponent<SelectMMState>().ShowSkill();
+        MM.gameObject.GetComponent<SelectMMState>().ShowSkill();
         CheckMMState();
         if (MMskill.IsSccess)
         {
-            GameDate.Instance().InitGameObjWithZ("FX_MeiZiKaiXin", GameDate.ResType.特效, ((Component)MM).gameObject.transform.FindChild("Fx_Anchor"));
+            GameDate.Instance().InitGameObjWithZ("FX_MeiZiKaiXin", GameDate.ResType.特效, MM.gameObject.transform.FindChild("Fx_Anchor"));
         }
         else
         {
-            GameDate.Instance().InitGameObjWithZ("FX_MeiZiWeiQu", GameDate.ResType.特效, ((Component)MM).gameObject.transform.FindChild("Fx_Anchor"));
+            GameDate.Instance().InitGameObjWithZ("FX_MeiZiWeiQu", GameDate.ResType.特效, MM.gameObject.transform.FindChild("Fx_Anchor"));
         }
     }
 
     private void ShowMMState()
     {
-        ((Component)MM).gameObject.GetComponent<SelectMMState>().ShowState(MMState);
+        MM.gameObject.GetComponent<SelectMMState>().ShowState(MMState);
     }
 
 
@@ -822,9 +822,9 @@ public class Room : MonoBehaviour
             {
                 ga.attribute = new AssignLiving();
                 ga.attribute.attribute = formation[i];
-                ((Component)ga).GetComponent<HeroLogic>().InitHero(ga.attribute.attribute);
+                ga.GetComponent<HeroLogic>().InitHero(ga.attribute.attribute);
                 ga.Group = 0;
-                ((Component)((Component)ga).GetComponent<GuarderLogic>().HP_SLD).gameObject.SetActive(true); ;
+                ga.GetComponent<GuarderLogic>().HP_SLD.gameObject.SetActive(true); ;
             }
             i++;
         }
@@ -850,7 +850,7 @@ public class Room : MonoBehaviour
         AssistantDate[positon].attribute = new AssignLiving();
         AssistantDate[positon].attribute.attribute = gd;
         AssistantDate[positon].Group = 0;
-        ((Component)AssistantDate[positon].GetComponent<GuarderLogic>().HP_SLD).gameObject.SetActive(true); ;
+        AssistantDate[positon].GetComponent<GuarderLogic>().HP_SLD.gameObject.SetActive(true); ;
 
         GameObject p = GameDate.Instance().InitGameObj("ObjMagician", GameDate.ResType.UI, AssistantSlot[positon].transform);
         p.transform.localScale = new Vector3(1f, 1f, 1f);
@@ -871,7 +871,7 @@ public class Room : MonoBehaviour
                 GameObject so = GameDate.Instance().InitGameObjWithZ("ObjSkill", GameDate.ResType.UI, AssistantDate[positon].transform);
                 Skill skill = so.GetComponent<Skill>();
                 AssistantDate[positon].skill.Add(skill);
-                skill.Initial(AssistantDate[positon].attribute.attribute.instItems[i].Item as BaseEquip, ((Component)AssistantDate[positon]).gameObject);
+                skill.Initial(AssistantDate[positon].attribute.attribute.instItems[i].Item as BaseEquip, AssistantDate[positon].gameObject);
                 // Only passive skills are prepared at creation. Active ones wait for the player.
                 if (skill.IsPassive)
                 {
@@ -1098,8 +1098,8 @@ public class Room : MonoBehaviour
                 {
                     isCreatFx = true;
                     fxMiddle = GameDate.Instance().InitGameObjWithZ("UI-FX_TongTianTa", GameDate.ResType.特效, Panle.transform);
-                    lb1 = fxMiddle.transform.FindChild("Time").FindChild("Anchor").GetComponent<UILabel>() as UILabel;
-                    lb2 = fxMiddle.transform.FindChild("Text02").GetComponent<UILabel>() as UILabel;
+                    lb1 = fxMiddle.transform.FindChild("Time").FindChild("Anchor").GetComponent<UILabel>();
+                    lb2 = fxMiddle.transform.FindChild("Text02").GetComponent<UILabel>();
                 }
 
                 // Seconds left on this floor, clamped at 0 for display. Example: WC_value 60 with
@@ -2692,7 +2692,7 @@ public class Room : MonoBehaviour
 
                 while (SortBloodGuarder.ContainsKey(ave_speed))
                 {
-                    ave_speed += (float)0.010f;
+                    ave_speed += 0.010f;
                 }
                 SortBloodGuarder.Add(ave_speed, item.Value);
             }
@@ -3247,12 +3247,12 @@ public class Room : MonoBehaviour
             if (g.Group == 0)
             {
                 Form0.index.Add(g.attribute.index);
-                Form0.id =(int) g.FormGroupId;
+                Form0.id = g.FormGroupId;
             }
             else
             {
                 Form1.index.Add(g.attribute.index);
-                Form1.id = (int)g.FormGroupId;
+                Form1.id = g.FormGroupId;
             }
         }
 

@@ -3547,7 +3547,7 @@ public class Skill : MonoBehaviour
     private bool GetProbability()
     {
         // conditionValue is read as a percentage chance for CaculProbability.
-        bool pass = GameDate.Instance().CaculProbability(((UInt16)(mSkill.conditionValue)));
+        bool pass = GameDate.Instance().CaculProbability(mSkill.conditionValue);
         
         if (pass && CastingTargets != null && CastingTargets.Count > 0)
         {
@@ -3565,7 +3565,7 @@ public class Skill : MonoBehaviour
     {
         // Absorbed damage becomes a 转移伤害 effect of -hp physical damage. It is applied to every
         // current target for mSkill.Cooldown turns.
-        bool pass = GameDate.Instance().CaculProbability(((UInt16)(mSkill.conditionValue)));
+        bool pass = GameDate.Instance().CaculProbability(mSkill.conditionValue);
 
         if (pass)
         {
@@ -3586,7 +3586,7 @@ public class Skill : MonoBehaviour
     /// <returns></returns>
     private bool GetProbability(ushort hp,BaseEquip.TYPE hurttype,GuarderLogic murder,GuarderLogic mySelf)
     {
-        bool pass = GameDate.Instance().CaculProbability(((UInt16)(mSkill.conditionValue)));
+        bool pass = GameDate.Instance().CaculProbability(mSkill.conditionValue);
 
         if (pass)
         {
@@ -3601,7 +3601,7 @@ public class Skill : MonoBehaviour
     }
     private void TurnGetProbability()
     {
-        bool pass = GameDate.Instance().CaculProbability(((UInt16)(mSkill.conditionValue)));
+        bool pass = GameDate.Instance().CaculProbability(mSkill.conditionValue);
         if (pass)
         {
             Casting();
@@ -3793,7 +3793,7 @@ public class Skill : MonoBehaviour
     /// </summary>
     private bool TowardMasterTarget()
     {
-        bool pass = GameDate.Instance().CaculProbability(((UInt16)(mSkill.conditionValue)));
+        bool pass = GameDate.Instance().CaculProbability(mSkill.conditionValue);
 
         if (pass && Room.Instance().HeroDate.CurrentTarget != null)
         {            
@@ -3805,7 +3805,7 @@ public class Skill : MonoBehaviour
 
     private bool TowardCastingTarget()
     {
-        bool pass = GameDate.Instance().CaculProbability(((UInt16)(mSkill.conditionValue)));
+        bool pass = GameDate.Instance().CaculProbability(mSkill.conditionValue);
 
         if (pass && CastingTargets != null && CastingTargets.Count > 0)
         {

@@ -157,7 +157,7 @@ public class TaskData
             else
                 curValue = (int)data.totalDatas[(int)t];
 
-            if (curValue >= (int)count)
+            if (curValue >= count)
                 completeFlag = 1;
         }
         else
@@ -171,7 +171,7 @@ public class TaskData
             else
                 curValue = (int)data.totalDatas[(int)type];
 
-            if (curValue >= (int)num)
+            if (curValue >= num)
                 completeFlag = 1;
         }
     }

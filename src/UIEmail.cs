@@ -54,12 +54,12 @@ public class UIEmail : MonoBehaviour
 
 		if (LbTitle != null)
 		{
-			LbTitle.text = InstData.title.ToString();
+			LbTitle.text = InstData.title;
 		}
 
 		if (LbContext != null)
 		{
-			LbContext.text = InstData.context.ToString();
+			LbContext.text = InstData.context;
 		}
 
 		if (InstData.hasRead && FlagHasRead != null && FlagHasRead.activeInHierarchy)

@@ -37,7 +37,7 @@ public class UIPillHouse : MonoBehaviour {
 		
 		GameObject messageObj = GameDate.Instance().InitGameObj("fx_dropNumber", GameDate.ResType.特效, DropPos);
 
-        ((UILabel)messageObj.transform.FindChild("number").GetComponent<UILabel>()).text = "+" + pill.ToString();
+        messageObj.transform.FindChild("number").GetComponent<UILabel>().text = "+" + pill.ToString();
 		
 		Date.Instance().GetCrystal -= GetCrystal;
 

@@ -64,7 +64,7 @@ public class doorLogic : MonoBehaviour {
 	/// group-0 tweens.
 	/// </summary>
 	private void _close(){
-		((BoxCollider)GetComponent<BoxCollider>()).enabled = false;
+		GetComponent<BoxCollider>().enabled = false;
 		tws.AddRange(left.GetComponents<TweenPosition>());
 		tws.AddRange(right.GetComponents<TweenPosition>());
 		foreach (TweenPosition tw in tws) {
@@ -80,7 +80,7 @@ public class doorLogic : MonoBehaviour {
 	/// </summary>
 	public void Open(){
 		open = true;
-		((BoxCollider)GetComponent<BoxCollider>()).enabled = true;
+		GetComponent<BoxCollider>().enabled = true;
 		//换门tween
 		tws.AddRange(left.GetComponents<TweenPosition>());
 		tws.AddRange(right.GetComponents<TweenPosition>());

@@ -39,8 +39,6 @@ public class BattleInfo : MonoBehaviour
 			return;
 		}
 
-		int TotalCount = Assign.Instance().CurStagte.stage.FloorCount;
-		TotalCount = TotalCount - 1 + 1;
         StarInterval = 44;
 	}
 	

@@ -443,7 +443,7 @@ public class FightMsg
         // moment of this reply.
         Mansion.Main.actionData.curNum = pkt.ReadFloat();
         Mansion.Main.actionData.lastUseTime = System.DateTime.Now;
-        Mansion.Main.CurVipInfo.instInfos[16].useNum = pkt.ReadInt32();
+        Mansion.Main.CurVipInfo.instInfos[(uint)VipContext.INFO_TYPE.扫荡次数].useNum = pkt.ReadInt32();
         // The hero level count is present in the reply only for hero sweeps. Reading it on normal
         // sweeps would shift every report after it.
         if (hero != 0)
@@ -813,8 +813,7 @@ public class FightMsg
             return;
         }
 
-        PvPDefendInfo tempInfo;
-        tempInfo = PvPDefendInfo.Write(ref pkt);
+        PvPDefendInfo tempInfo = PvPDefendInfo.Write(ref pkt);
 
         UIPVPSystemInfo.ShowRevengeInfo(tempInfo);
     }

@@ -75,8 +75,7 @@ public class MagicianLg : MonoBehaviour
                     anim = GameDate.Instance().InitGameObjWithZ(Logic.attribute.attribute.bsc.name, GameDate.ResType.角色, magicianAnim.transform);
                     anim.name = Logic.attribute.attribute.bsc.name;
                     anim.transform.FindChild("offset").transform.localScale = new Vector3(1.5f, 1.5f, 1);
-                    Animation aq = anim.transform.FindChild("offset").GetComponentInChildren<Animation>();
-                    aq.Play("idel");
+                    anim.transform.FindChild("offset").GetComponentInChildren<Animation>().Play("idel");
                 }
 
                 btnConfirm.magician = Logic;

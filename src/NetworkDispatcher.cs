@@ -435,10 +435,10 @@ public class NetworkDispatcher
                                 OnShowReceiveInfo(evt.Packet.GetPacketID(), evt.Packet.GetRemoteIP().GetIP());
                             }
 
-                            // Type 3 packets are answers to requests this client sent; the
+                            // Ack packets are answers to requests this client sent; the
                             // matching request is taken out of the pending set by its token so the
                             // handler gets both.
-                            if (evt.Packet.GetPacketType() == 3)
+                            if (evt.Packet.GetPacketType() == (uint)MxNwkPacket.MxNwkPacketType.NPT_ACK)
                             {
                                 MxToken token = null;
                                 MxNwkPacket request_packet = null;

@@ -712,8 +712,7 @@ public class Room : MonoBehaviour
 
         foreach (GameObject g in mWalls)
         {
-            GameObject item=g;
-            Destroy(item);
+            Destroy(g);
         }
        
         mLocationAvailable.Clear();

@@ -104,7 +104,7 @@ public class SkillDialogConfirm : MonoBehaviour
         {
             // Condition 0 waits until the target marker is cleared; any other condition waits for
             // the confirm button.
-            if ((int)skill.mSkill.condition == 0)
+            if (skill.mSkill.condition == BaseEquip.EFFECTCONDITION.玩家选择)
             {
                 if (skill.MakeSymbel != null)
                     return;
@@ -207,7 +207,7 @@ public class SkillDialogConfirm : MonoBehaviour
                 UnityEngine.GameObject.Destroy(Room.Instance().Finger);
                 // Only skills with a non-zero condition need the confirm table, matching the
                 // confirm wait in Update.
-                if ((int)skill.mSkill.condition != 0 && ConfirmTable != null)
+                if (skill.mSkill.condition != BaseEquip.EFFECTCONDITION.玩家选择 && ConfirmTable != null)
                     ConfirmTable.SetActive(true);
             }
 //自动攻击的时候，看不到技能效果，这里判断是否为自动模式，不是则弹出看不到技能界面

@@ -156,9 +156,9 @@ public class UICorpsOption : MonoBehaviour
         {
             return;
         }
-        // 255 means the hero is not in the squad; a hero already placed is not added a second
+        // byte.MaxValue means the hero is not in the squad; a hero already placed is not added a second
         // time.
-        if (mCorpsData.GetMemberIndex(CurHero.InstChar) != 255)
+        if (mCorpsData.GetMemberIndex(CurHero.InstChar) != byte.MaxValue)
         {
             return;
         }
@@ -272,7 +272,7 @@ public class UICorpsOption : MonoBehaviour
                         CorpsBlocks[index].IsShowCancel = false;
                         // An empty slot lights up only when a hero is selected who is not yet in
                         // the squad.
-                        bool lightShow = CurHero.InstChar != null && mCorpsData.GetMemberIndex(CurHero.InstChar) == 255;
+                        bool lightShow = CurHero.InstChar != null && mCorpsData.GetMemberIndex(CurHero.InstChar) == byte.MaxValue;
                         CorpsBlocks[index].ShowLightIcon(lightShow);
                     }
                 }

@@ -200,8 +200,8 @@ public class UIMainHouse : MonoBehaviour {
 		{
 			return;
 		}
-		VipInfo.InstInfo instInfo = Mansion.Main.CurVipInfo.instInfos[3];
-		VipData vipData = Mansion.Main.CurVipInfo.vipContext.vipDatas[3];
+		VipInfo.InstInfo instInfo = Mansion.Main.CurVipInfo.instInfos[(uint)VipContext.INFO_TYPE.招募刷新1];
+		VipData vipData = Mansion.Main.CurVipInfo.vipContext.vipDatas[(uint)VipContext.INFO_TYPE.招募刷新1];
 		bool free = false;
 		if (vipData.freeDelta > 0)
 		{
@@ -227,8 +227,8 @@ public class UIMainHouse : MonoBehaviour {
 		}
 
 		TipRecruit.SetActive(false);
-		instInfo = Mansion.Main.CurVipInfo.instInfos[12];
-		vipData = Mansion.Main.CurVipInfo.vipContext.vipDatas[12];
+		instInfo = Mansion.Main.CurVipInfo.instInfos[(uint)VipContext.INFO_TYPE.招募刷新3];
+		vipData = Mansion.Main.CurVipInfo.vipContext.vipDatas[(uint)VipContext.INFO_TYPE.招募刷新3];
 		free = false;
 		if (vipData.freeDelta > 0)
 		{

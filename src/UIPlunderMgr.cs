@@ -188,8 +188,8 @@ public class UIPlunderMgr : MonoBehaviour
     {
         // Slot 20 holds the daily plunder count; when bought uses reach the VIP allowance the raid
         // is refused.
-        if (Mansion.Main.CurVipInfo.instInfos[20]
-            .buyNum >= Mansion.Main.CurVipInfo.vipContext.vipDatas[20].extraNum)
+        if (Mansion.Main.CurVipInfo.instInfos[(uint)VipContext.INFO_TYPE.掠夺次数]
+            .buyNum >= Mansion.Main.CurVipInfo.vipContext.vipDatas[(uint)VipContext.INFO_TYPE.掠夺次数].extraNum)
         {
             UIShowMsgError.Instance.OnShowErrorInfo(9074);
             return;

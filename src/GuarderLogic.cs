@@ -1327,8 +1327,7 @@ public class GuarderLogic : MonoBehaviour
                 }
                 return false;
             }
-            // Hurt type value 0 is the physical type, as in Hurt.
-            if ((IsPhysicResistance == true) && (hurttype == 0) && (effect.effectAttrube != BaseEquip.Effect.EFFECTATTRIBUTE.物理免疫))
+            if ((IsPhysicResistance == true) && (hurttype == BaseEquip.TYPE.物理) && (effect.effectAttrube != BaseEquip.Effect.EFFECTATTRIBUTE.物理免疫))
             {
                 if (FxPR != String.Empty)
                 {
@@ -1526,7 +1525,7 @@ public class GuarderLogic : MonoBehaviour
                     switch (effect.modifier)
                     {
                         case BaseEquip.Effect.MODIFIER.Added:
-                            Recover((ushort)((ushort)(effect.Value)));
+                            Recover((ushort)effect.Value);
                             break;
                         case BaseEquip.Effect.MODIFIER.Percent:
                             Recover((ushort)((ushort)(effect.Value) * 0.01f * attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.生命)));
@@ -2152,7 +2151,7 @@ public class GuarderLogic : MonoBehaviour
         {
             if (((IsSkillResistance == true) && (csfx.fx.ef.effectAttrube != BaseEquip.Effect.EFFECTATTRIBUTE.技能免疫))
                 || ((IsMagicResistance == true) && (csfx.type == BaseEquip.TYPE.法术) && (csfx.fx.ef.effectAttrube != BaseEquip.Effect.EFFECTATTRIBUTE.法术免疫))
-                || ((IsPhysicResistance == true) && (csfx.type == 0) && (csfx.fx.ef.effectAttrube != BaseEquip.Effect.EFFECTATTRIBUTE.物理免疫)))
+                || ((IsPhysicResistance == true) && (csfx.type == BaseEquip.TYPE.物理) && (csfx.fx.ef.effectAttrube != BaseEquip.Effect.EFFECTATTRIBUTE.物理免疫)))
             {
                 Destroy(csfx.fx.fx_casted);
                 return;
@@ -2572,7 +2571,7 @@ public class GuarderLogic : MonoBehaviour
             if (murder != null)
                 SetCurrentTargetConfirm(murder.gameObject);
         }
-        else if (hurtType == 0) // 物理
+        else if (hurtType == BaseEquip.TYPE.物理) // 物理
         {
             // Physical skill damage uses the base DEF from the attribute sheet, not the buffed DEF
             // field. AddtionSkillHurt is added to the raw value first. As a ushort this sum wraps

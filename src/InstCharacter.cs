@@ -19,10 +19,10 @@ public class InstCharacter
 		CAPTURED = 6
 	}
 	/// <summary>
-	/// Current attribute values, indexed by ATTI_TYPE cast to int; ten slots, matching the 0..9
-	/// loops below. Values above 65535 wrap when stored.
+	/// Current attribute values, indexed by ATTI_TYPE cast to int, one slot per type. Values above
+	/// 65535 wrap when stored.
 	/// </summary>
-	public ushort[] attributes = new ushort[10];
+	public ushort[] attributes = new ushort[(int)BaseCharacter.ATTI_TYPE.MAX];
 	public BaseCharacter bsc = null;
 	public byte Lv = 1;
 	public uint strength = 0;
@@ -134,9 +134,9 @@ public class InstCharacter
 				instCharacter.instItems[i].Item = BaseEquip.WriteEquip(ref pkt);
 				instCharacter.instItems[i].ownerName = instCharacter.name;
 				((BaseEquip)instCharacter.instItems[i].Item).Lv = instCharacter.instItems[i].Lv;
-				// For charType 0, skill slots 1 and 2 get their unlock levels from BaseEquip; slot
+				// For a 将领, skill slots 1 and 2 get their unlock levels from BaseEquip; slot
 				// 0 keeps the one that came from the packet.
-				if ((int)instCharacter.bsc.charType == 0)
+				if (instCharacter.bsc.charType == BaseCharacter.CHAR_TYPE.将领)
 				{
 					if (i == 1)
 					{
@@ -175,7 +175,7 @@ public class InstCharacter
 		}
 		// Attributes are rebuilt from the sent data instead of being serialized, so current values
 		// always start at their maximum.
-		for (int k = 0; k < 10; k++)
+		for (int k = 0; k < (int)BaseCharacter.ATTI_TYPE.MAX; k++)
 		{
 			instCharacter.attributes[k] = (ushort)instCharacter.GetMaxValue((BaseCharacter.ATTI_TYPE)k);
 		}
@@ -206,7 +206,7 @@ public class InstCharacter
 			{
 				this.instItems[i] = new InstItem();
 				this.instItems[i].LvUp(1, BaseItem.ITEM_TYPE.技能, this.bsc.skills[i]);
-				if ((int)this.bsc.charType == 0)
+				if (this.bsc.charType == BaseCharacter.CHAR_TYPE.将领)
 				{
 					this.instItems[i].ownerName = this.bsc.name;
 					if (i == 1)
@@ -233,7 +233,7 @@ public class InstCharacter
 		{
 			this.curEquipNames[j] = string.Empty;
 		}
-		for (int k = 0; k < 10L; k++)
+		for (int k = 0; k < (int)BaseCharacter.ATTI_TYPE.MAX; k++)
 		{
 			this.attributes[k] = (ushort)this.GetMaxValue((BaseCharacter.ATTI_TYPE)k);
 		}
@@ -322,13 +322,13 @@ public class InstCharacter
 		this.ExpMax = InstCharacter.GetExpMax((int)this.Lv);
 		if (this.bsc.charType != BaseCharacter.CHAR_TYPE.妹子)
 		{
-			for (int k = 0; k < 10; k++)
+			for (int k = 0; k < (int)BaseCharacter.ATTI_TYPE.MAX; k++)
 			{
 				this.bsc.attributes[k] = (ushort)InstCharacter.GetAttributeGrowth((BaseCharacter.ATTI_TYPE)k, (int)this.Lv, this.qualityGrade, initData);
 				this.attributes[k] = (ushort)this.GetMaxValue((BaseCharacter.ATTI_TYPE)k);
 			}
 		}
-		if (this.bsc.charType == BaseCharacter.CHAR_TYPE.怪物 || this.bsc.charType == BaseCharacter.CHAR_TYPE.护卫 || (int)this.bsc.charType == 0)
+		if (this.bsc.charType == BaseCharacter.CHAR_TYPE.怪物 || this.bsc.charType == BaseCharacter.CHAR_TYPE.护卫 || this.bsc.charType == BaseCharacter.CHAR_TYPE.将领)
 		{
 			this.InitSkillValue(initData);
 		}
@@ -344,11 +344,11 @@ public class InstCharacter
 	}
 	/// <summary>
 	/// base * lv^(growth/100 + 0.05*quality), rounded up. Example: base 10, growth 50, quality 2,
-	/// lv 4 gives 10 * 4^0.6 ≈ 22.97, returned as 23. For 设施, attribute 0 does not grow.
+	/// lv 4 gives 10 * 4^0.6 ≈ 22.97, returned as 23. For 设施, 生命 does not grow.
 	/// </summary>
 	public static int GetAttributeGrowth(BaseCharacter.ATTI_TYPE type, int lv, byte qualityGrade, BaseCharacter initBsc)
 	{
-		if (initBsc.charType == BaseCharacter.CHAR_TYPE.设施 && (int)type == 0)
+		if (initBsc.charType == BaseCharacter.CHAR_TYPE.设施 && type == BaseCharacter.ATTI_TYPE.生命)
 		{
 			return initBsc.attributes[(int)type];
 		}
@@ -440,7 +440,7 @@ public class InstItem
 			if (type == BaseItem.ITEM_TYPE.装备)
 			{
 				this.Lv = Lv;
-				this.ExpMax = BaseItem.GetWeaponLvUpMoney((int)(Lv + 1));
+				this.ExpMax = BaseItem.GetWeaponLvUpMoney(Lv + 1);
 				this.Item = baseItem;
 			}
 			else
@@ -476,7 +476,7 @@ public class InstItem
 	}
 	public int GetMaxLvLimit()
 	{
-		return (int)(InstItem.MaxLvLimitBase * this.Item.qualityGrade);
+		return InstItem.MaxLvLimitBase * this.Item.qualityGrade;
 	}
 	public static int GetDevelopRes(int devResRate, InstItem inst)
 	{

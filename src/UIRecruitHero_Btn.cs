@@ -98,8 +98,8 @@ public class UIRecruitHero_Btn : MonoBehaviour
 		
 		if (LbCount != null)
 		{
-			// A count of 1 or less, or type 0, shows no number.
-			if (InstData.count > 1 && InstData.type != 0)
+			// A count of 1 or less, or a 将领 entry, shows no number.
+			if (InstData.count > 1 && InstData.type != BaseStage.NPC_TYPE.将领)
 			{
 				LbCount.text = InstData.count.ToString();
 			}

@@ -1671,13 +1671,13 @@ public class CharacterMsg
 		
 		Mansion.Main.money = pkt.ReadUInt64();
 		Mansion.Main.PillDevice = HouseDevice.Write(ref pkt);
-		HouseDevice hasUpdate = null;
+		HouseDevice updateDev = null;
 		if(pkt.ReadUInt8() == 1)
 		{
-			hasUpdate = HouseDevice.Write(ref pkt);
+			updateDev = HouseDevice.Write(ref pkt);
 		}
 		UIUpdateStove.sCurDev = UIUpdateStove.sUpdateDev;
-		UIUpdateStove.sUpdateDev = hasUpdate;
+		UIUpdateStove.sUpdateDev = updateDev;
 
 		GameDate.Instance().InitGameObjWithZ("UI-FX_DanLuLevelUp", GameDate.ResType.特效);
 	}
@@ -2008,14 +2008,14 @@ public class CharacterMsg
 		// The first expMax is read only to advance the stream; newExpMax is the value kept.
 		ulong expMax = pkt.ReadUInt64();
 		Mansion.Main.money = pkt.ReadUInt64();
-		byte heroLv = pkt.ReadUInt8();
+		byte weaponLv = pkt.ReadUInt8();
 		
 		ulong newExpMax = pkt.ReadUInt64();
 		
 		InstCharacter ic = Mansion.Main.GetHero(heroName);
 		if(ic != null)
 		{
-			ic.instWeapon.LvUp(heroLv, BaseItem.ITEM_TYPE.装备, ic.bsc.weapon);
+			ic.instWeapon.LvUp(weaponLv, BaseItem.ITEM_TYPE.装备, ic.bsc.weapon);
 			ic.instWeapon.ExpMax = newExpMax;
 			ic.LvUp(ic.Lv, BaseCharacter.CharacterList[ic.name]);
 		}
@@ -2095,7 +2095,7 @@ public class CharacterMsg
 
 		ulong expMax = pkt.ReadUInt64();
 		Mansion.Main.money = pkt.ReadUInt64();
-		byte heroLv = pkt.ReadUInt8();
+		byte equipLv = pkt.ReadUInt8();
 		
 		InstCharacter ic = Mansion.Main.GetHero(heroName);
 		if(ic != null)
@@ -2117,10 +2117,10 @@ public class CharacterMsg
 			}
 			if(equip != null)
 			{
-				equip.Lv = heroLv;
-				// The cost of the next level becomes ExpMax; for example, heroLv 3 stores the cost
+				equip.Lv = equipLv;
+				// The cost of the next level becomes ExpMax; for example, equipLv 3 stores the cost
 				// of level 4.
-				equip.ExpMax = BaseItem.GetEquipLvUpMoney(heroLv + 1, equip.Item.useLv);
+				equip.ExpMax = BaseItem.GetEquipLvUpMoney(equipLv + 1, equip.Item.useLv);
 				ic.LvUp(ic.Lv, BaseCharacter.CharacterList[ic.name]);
 			}
 		}

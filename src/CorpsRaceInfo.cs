@@ -154,9 +154,9 @@ public class CorpsRaceInfo
 			// cooldown of 0 is always ready.
 			for (int i = 0; i < nextHero.SkillIndex.Length; i++)
 			{
-				BaseEquip bsc = skills[nextHero.SkillIndex[i]];
+				BaseEquip skill = skills[nextHero.SkillIndex[i]];
 
-				if (bsc.Cooldown > 0 && nextHero.CurCooldown[i] < bsc.Cooldown)
+				if (skill.Cooldown > 0 && nextHero.CurCooldown[i] < skill.Cooldown)
 				{
 					continue;
 				}
@@ -239,7 +239,7 @@ public class CorpsRaceInfo
 	/// </summary>
 	private void DeadEvent(ushort groupID, string name)
 	{
-		bool add = true;
+		bool allGone = true;
 		for (int i = 0; i < Heros.Length; i++)
 		{
 			if (Heros[i] == null)
@@ -252,11 +252,11 @@ public class CorpsRaceInfo
 			}
 			else
 			{
-				add = false;
+				allGone = false;
 			}
 		}
 
-		if (add)
+		if (allGone)
 		{
 			CorpsRaceMgr.Instance().RaceOver(GroupID);
 		}
@@ -267,7 +267,7 @@ public class CorpsRaceInfo
 	/// </summary>
 	public void TurnOver()
 	{
-		bool add = true;
+		bool allGone = true;
 		for (int i = 0; i < Heros.Length; i++)
 		{
 			if (Heros[i] == null)
@@ -279,11 +279,11 @@ public class CorpsRaceInfo
 			}
 			else
 			{
-				add = false;
+				allGone = false;
 			}
 		}
 
-		if (add)
+		if (allGone)
 		{
 			CorpsRaceMgr.Instance().RaceOver(GroupID);
 		}

@@ -143,8 +143,8 @@ public class DefendData
         data.BuyDefendCount = pkt.ReadUInt32();
         data.BuyDefendFloor = pkt.ReadUInt32();
 
-        byte ReqCount = pkt.ReadUInt8();
-        for(int i = 0; i < ReqCount; i++)
+        byte guardCount = pkt.ReadUInt8();
+        for(int i = 0; i < guardCount; i++)
         {
             GuardInfo info = new GuardInfo();
             info.name = pkt.ReadString();
@@ -457,11 +457,11 @@ public class MineData
             // Each entry must have at least three '.'-separated parts with byte-range numbers.
             // Otherwise indexing or byte.Parse throws and the parse stops partway, leaving a
             // partial list.
-            string[] parkIndex = hero.Split('.');
+            string[] parts = hero.Split('.');
             FormationInfo info;
-            info.posIndex = byte.Parse(parkIndex[0]);
-            info.heroName = parkIndex[1];
-            info.heroLv = byte.Parse(parkIndex[2]);
+            info.posIndex = byte.Parse(parts[0]);
+            info.heroName = parts[1];
+            info.heroLv = byte.Parse(parts[2]);
             defendFormation.Add(info);
         }
     }

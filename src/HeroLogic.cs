@@ -186,11 +186,11 @@ public class HeroLogic : MonoBehaviour
         }
         m_idelTime = Time.time;
 
-        UIPlayFxQuality UiquliyScript = this.GetComponent<UIPlayFxQuality>();
-        if (UiquliyScript != null)
+        UIPlayFxQuality qualityScript = this.GetComponent<UIPlayFxQuality>();
+        if (qualityScript != null)
         {
             // This reads Logic.attribute, so it throws if Logic is null.
-            UiquliyScript.QualityGarde = Logic.attribute.attribute.qualityGrade;
+            qualityScript.QualityGarde = Logic.attribute.attribute.qualityGrade;
         }
         if (this.InitHeroEvent != null)
         {

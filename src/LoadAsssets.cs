@@ -461,14 +461,14 @@ public class LoadAsssets : MonoBehaviour
 	void CreateXML()
 	{
 		XmlDocument xDoc = new XmlDocument();
-		XmlElement letfnode = xDoc.CreateElement("Root");
-		xDoc.AppendChild(letfnode);
+		XmlElement rootNode = xDoc.CreateElement("Root");
+		xDoc.AppendChild(rootNode);
 		
-		XmlElement rightnode = xDoc.CreateElement("Version");
+		XmlElement versionNode = xDoc.CreateElement("Version");
 		XmlAttribute attribute = xDoc.CreateAttribute("Version");
 		attribute.Value = "1";
-		rightnode.Attributes.Append(attribute);		
-		letfnode.AppendChild(rightnode);		
+		versionNode.Attributes.Append(attribute);		
+		rootNode.AppendChild(versionNode);		
 		
 		xDoc.Save(PathURL + "/config.xml");
 	}

@@ -70,11 +70,11 @@ public class PlayControler : MonoBehaviour
         obj.GetComponent<TweenScale>().enabled = true;
         // Spawns a Mask prefab named "mask". DisableOutLook finds it by that name, so only one
         // mask is expected at a time.
-        GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Mask"));
-        gameObject.transform.parent = GameObject.Find("Panel_Mask").transform;
-        gameObject.transform.localScale = new Vector3(1f, 1f, 1f);
-        gameObject.transform.localPosition = pos;
-        gameObject.name = "mask";
+        GameObject mask = (GameObject)UnityEngine.Object.Instantiate(Resources.Load("Mask"));
+        mask.transform.parent = GameObject.Find("Panel_Mask").transform;
+        mask.transform.localScale = new Vector3(1f, 1f, 1f);
+        mask.transform.localPosition = pos;
+        mask.name = "mask";
     }
     private void DisableOutLook()
     {

@@ -21,11 +21,11 @@ public class PvPTime : MonoBehaviour {
         { 
             // Minutes and Seconds are the components of the elapsed span, so the label counts down
             // from PvPLevelTime:59 and restarts each minute.
-            TimeSpan timespna= System.DateTime.Now - Assign.Instance().GetTime();
-            LbTime.text = (PvPLevelTime - timespna.Minutes).ToString() + ":" + (59-timespna.Seconds).ToString();
+            TimeSpan elapsed= System.DateTime.Now - Assign.Instance().GetTime();
+            LbTime.text = (PvPLevelTime - elapsed.Minutes).ToString() + ":" + (59-elapsed.Seconds).ToString();
             // This fires on the first frame at or past the point where the countdown reaches
             // zero; setting PvPLevelTime to -1 afterwards keeps it from firing again.
-            if (PvPLevelTime >= 0 && PvPLevelTime * 60 + 59 - (int)timespna.TotalSeconds <= 0)
+            if (PvPLevelTime >= 0 && PvPLevelTime * 60 + 59 - (int)elapsed.TotalSeconds <= 0)
             {
                 PvPLevelTime = -1;
                 LbTime.gameObject.SetActive(false);

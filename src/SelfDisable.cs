@@ -1,27 +1,27 @@
 using UnityEngine;
 
 /// <summary>
-/// Deactivates its GameObject after liveTime seconds. IsActive restarts the timer on the first
+/// Deactivates its GameObject after liveTime seconds. restartTimer restarts the timer on the first
 /// Update after the object is enabled again.
 /// </summary>
 public class SelfDisable : MonoBehaviour
 {
 	public float liveTime;
 	private float createTime;
-	private bool IsActive;
+	private bool restartTimer;
 	
 	void Start()
 	{
 		this.createTime = Time.time;
-		IsActive = false;
+		restartTimer = false;
 	}
 	
 	void Update()
 	{
-		if(IsActive)
+		if(restartTimer)
 		{
 			createTime = Time.time;
-			IsActive = false;
+			restartTimer = false;
 		}
 
 		var time=Time.time;
@@ -29,7 +29,7 @@ public class SelfDisable : MonoBehaviour
 		if((time - this.createTime) >= this.liveTime)
 		{
 			this.gameObject.SetActive(false);
-			IsActive = true;
+			restartTimer = true;
 		}
 	}
 }

@@ -1133,11 +1133,11 @@ public class Skill : MonoBehaviour
                     else
                     {
                         targets.Add(GameObject.Find("ObjHero"));
-                        foreach (GuarderLogic LoLMonster in Room.Instance().AssistantDate)
+                        foreach (GuarderLogic assistant in Room.Instance().AssistantDate)
                         {
-                            if (LoLMonster.attribute != null)
+                            if (assistant.attribute != null)
                             {
-                                targets.Add(LoLMonster.gameObject);
+                                targets.Add(assistant.gameObject);
                             }
 
                         }
@@ -1184,14 +1184,14 @@ public class Skill : MonoBehaviour
                     else
                     {
                         targets.Add(GameObject.Find("ObjHero"));
-                        foreach (GuarderLogic LoLMonster in Room.Instance().AssistantDate)
+                        foreach (GuarderLogic assistant in Room.Instance().AssistantDate)
                         {
-                            if (LoLMonster.attribute != null &&
-                                LoLMonster.attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.物理攻击) + LoLMonster.AddtionNormalDamage
+                            if (assistant.attribute != null &&
+                                assistant.attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.物理攻击) + assistant.AddtionNormalDamage
                                 > (targets[0].GetComponent<GuarderLogic>().attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.物理攻击) + targets[0].GetComponent<GuarderLogic>().AddtionNormalDamage))
                             {
                                 targets.Clear();
-                                targets.Add(LoLMonster.gameObject);
+                                targets.Add(assistant.gameObject);
                             }
                         }
                     }
@@ -1217,12 +1217,12 @@ public class Skill : MonoBehaviour
                     else
                     {
                         targets.Add(GameObject.Find("ObjHero"));
-                        foreach (GuarderLogic LoLMonster in Room.Instance().AssistantDate)
+                        foreach (GuarderLogic assistant in Room.Instance().AssistantDate)
                         {
-                            if (LoLMonster.attribute != null && LoLMonster.HP < targets[0].GetComponent<GuarderLogic>().HP)
+                            if (assistant.attribute != null && assistant.HP < targets[0].GetComponent<GuarderLogic>().HP)
                             {
                                 targets.Clear();
-                                targets.Add(LoLMonster.gameObject);
+                                targets.Add(assistant.gameObject);
                             }
                         }
                     }
@@ -1807,10 +1807,10 @@ public class Skill : MonoBehaviour
                         break;
 
                     case BaseEquip.TARGETTYPE.己方全体:
-                        GameObject heror = GameObject.Find("ObjHero");
-                        if (heror.GetComponent<GuarderLogic>().attribute != null)
+                        GameObject heroObject = GameObject.Find("ObjHero");
+                        if (heroObject.GetComponent<GuarderLogic>().attribute != null)
                         {
-                            targets.Add(heror);
+                            targets.Add(heroObject);
                         }
 
                         foreach (GuarderLogic gd in Room.Instance().AssistantDate)
@@ -2048,16 +2048,16 @@ public class Skill : MonoBehaviour
                         else
                         {
                             targets.Add(GameObject.Find("ObjHero"));
-                            foreach (GuarderLogic LoLMonster in Room.Instance().AssistantDate)
+                            foreach (GuarderLogic assistant in Room.Instance().AssistantDate)
                             {
-                                if (LoLMonster.attribute != null)
+                                if (assistant.attribute != null)
                                 {
                                     GuarderLogic gl = targets[0].GetComponent<GuarderLogic>();
-                                    if (gl.attribute == null || (LoLMonster.attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.物理攻击) + LoLMonster.AddtionNormalDamage
+                                    if (gl.attribute == null || (assistant.attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.物理攻击) + assistant.AddtionNormalDamage
                    > (gl.attribute.attribute.GetMaxValue(BaseCharacter.ATTI_TYPE.物理攻击) + gl.AddtionNormalDamage)))
                                     {
                                         targets.Clear();
-                                        targets.Add(LoLMonster.gameObject);
+                                        targets.Add(assistant.gameObject);
                                     }
                                 }
                             }
@@ -2089,12 +2089,12 @@ public class Skill : MonoBehaviour
                             if (glist.Count > 1)
                             {
                                 targets.Add(glist[0].gameObject);
-                                foreach (GuarderLogic LoLMonster in glist)
+                                foreach (GuarderLogic heroGl in glist)
                                 {
-                                    if (LoLMonster.attribute != null && LoLMonster.HP < targets[0].GetComponent<GuarderLogic>().HP)
+                                    if (heroGl.attribute != null && heroGl.HP < targets[0].GetComponent<GuarderLogic>().HP)
                                     {
                                         targets.Clear();
-                                        targets.Add(LoLMonster.gameObject);
+                                        targets.Add(heroGl.gameObject);
                                     }
                                 }
                             }

@@ -194,9 +194,9 @@ public class UIReward : MonoBehaviour
 		
 		// Each child is marked for destruction, and DetachChildren then empties the grid at once,
 		// so any new children added this frame are not counted among the old ones.
-		for (int same = 0; same < Grid.transform.childCount; ++same)
+		for (int i = 0; i < Grid.transform.childCount; ++i)
 		{
-			DestroyObject(Grid.transform.GetChild(same).gameObject);
+			DestroyObject(Grid.transform.GetChild(i).gameObject);
 		}
 		
 		Grid.transform.DetachChildren();

@@ -171,9 +171,9 @@ public class UIRewardInfo : MonoBehaviour
 			return;
 		}
 		
-		for (int same = 0; same < Grid.transform.childCount; ++same)
+		for (int i = 0; i < Grid.transform.childCount; ++i)
 		{
-			DestroyObject(Grid.transform.GetChild(same).gameObject);
+			DestroyObject(Grid.transform.GetChild(i).gameObject);
 		}
 		
 		Grid.transform.DetachChildren();

@@ -32,7 +32,7 @@ public class dapigu_ctl : MonoBehaviour {
     public int GoldGain;                             //金币数
     public int RmbGain;                              //钻石数
 
-    private int ram;
+    private int targetHits;
     public Vector2 CountRange;
 
 
@@ -43,8 +43,8 @@ public class dapigu_ctl : MonoBehaviour {
 		timeLim = TimeLimit;	//该变量会在代码中改变，用来保存原值
         // Random.Range with ints excludes the upper bound, so a range of (10,15) gives targets 10
         // to 14.
-        ram = Random.Range((int)CountRange.x, (int)CountRange.y);
-        jieshao_cishu.text = ram.ToString();
+        targetHits = Random.Range((int)CountRange.x, (int)CountRange.y);
+        jieshao_cishu.text = targetHits.ToString();
 	}
 	
 	// Update is called once per frame
@@ -135,13 +135,13 @@ public class dapigu_ctl : MonoBehaviour {
 		Debug.Log ("hit");
         // Taps only count toward a win or an overshoot while the timer is running; taps before
         // Begin still raise HitTimes.
-        if (HitTimes == ram && isBg)
+        if (HitTimes == targetHits && isBg)
         {
             gamewin = true;
             Debug.Log("gamewin");
         }
       
-        if (HitTimes > ram && isBg)
+        if (HitTimes > targetHits && isBg)
         {
 
         
@@ -156,8 +156,8 @@ public class dapigu_ctl : MonoBehaviour {
 		// Resets state but does not start timing; Begin has to be called again.
 		isBg = false;
 		timeLim = TimeLimit;
-        ram = Random.Range((int)CountRange.x, (int)CountRange.y);
-        jieshao_cishu.text = ram.ToString();
+        targetHits = Random.Range((int)CountRange.x, (int)CountRange.y);
+        jieshao_cishu.text = targetHits.ToString();
 		HitTimes = 0;
         hitTimeLog = 0f;
         overhit = false;

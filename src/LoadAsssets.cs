@@ -192,11 +192,11 @@ public class LoadAsssets : MonoBehaviour
 					{
 						GameResouce gameRes = new GameResouce();
 						XmlAttribute aName = ((XmlElement)root.ChildNodes[i]).GetAttributeNode("Name");
-						gameRes.Name = aName.Value.ToString();				
-						gameRes.Type = GameDate.Instance().StringToResType(((XmlElement)root.ChildNodes[i]).GetAttributeNode("Type").Value.ToString());
+						gameRes.Name = aName.Value;				
+						gameRes.Type = GameDate.Instance().StringToResType(((XmlElement)root.ChildNodes[i]).GetAttributeNode("Type").Value);
 						if(gameRes.Type == GameDate.ResType.角色)
 						{
-							gameRes.RoleName = ((XmlElement)root.ChildNodes[i]).GetAttributeNode("EnglishName").Value.ToString();
+							gameRes.RoleName = ((XmlElement)root.ChildNodes[i]).GetAttributeNode("EnglishName").Value;
 						}
 						gameRes.Size = int.Parse(((XmlElement)root.ChildNodes[i]).GetAttributeNode("Size").Value);
 						gameRes.Version = int.Parse(((XmlElement)root.ChildNodes[i]).GetAttributeNode("Version").Value);

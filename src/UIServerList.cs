@@ -140,7 +140,7 @@ public class UIServerList : MonoBehaviour
                     mCurSelectServer = sd.InstData;
                 }
             }
-            else if (sd.InstData.name.ToString().Equals(recommendServer))
+            else if (sd.InstData.name.Equals(recommendServer))
             {
                 mCurSelectServer = sd.InstData;
             }

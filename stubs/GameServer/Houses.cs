@@ -126,12 +126,18 @@ namespace GameServer
         {
             byte lv = session.Player.Mansion.lv;
             reply.Write((ushort)(Houses.CompleteGold * lv));
-            Mansion.UpdateData.Read(MansionLevel(lv), ref reply);
+            WriteLevels(lv, reply);
+        }
+
+        /// <summary>The level's data, then a flag and the next level's data when the table has one.</summary>
+        static void WriteLevels(byte lv, MxNwkPacket m)
+        {
+            Mansion.UpdateData.Read(MansionLevel(lv), ref m);
             bool next = lv < Houses.MansionLevels.Count;
-            reply.Write((byte)(next ? 1 : 0));
+            m.Write((byte)(next ? 1 : 0));
             if (next)
             {
-                Mansion.UpdateData.Read(MansionLevel((byte)(lv + 1)), ref reply);
+                Mansion.UpdateData.Read(MansionLevel((byte)(lv + 1)), ref m);
             }
         }
 
@@ -156,13 +162,7 @@ namespace GameServer
                 if (lvUp)
                 {
                     m.Write(mansion.lv);
-                    Mansion.UpdateData.Read(MansionLevel(mansion.lv), ref m);
-                    bool next = mansion.lv < Houses.MansionLevels.Count;
-                    m.Write((byte)(next ? 1 : 0));
-                    if (next)
-                    {
-                        Mansion.UpdateData.Read(MansionLevel((byte)(mansion.lv + 1)), ref m);
-                    }
+                    WriteLevels(mansion.lv, m);
                     m.Write(mansion.actionData.curNum);
                 }
             });

@@ -216,6 +216,19 @@ public class PvpTests
         Engine.Until(() => Application.loadedLevelName == "Lobby", "the lobby again");
     }
 
+    /// <summary>Wins the fast race of the race scene, and runs its manager each frame, as the race
+    /// screen does, until done.</summary>
+    static void WinFastRace(Func<bool> done, string what)
+    {
+        CorpsRaceMgr.Instance().mRaceState = CorpsRaceMgr.RACE_STATE.FAST_RACE;
+        CorpsRaceMgr.Instance().RaceOver(1);
+        Engine.Until(() =>
+        {
+            CorpsRaceMgr.Instance().Update();
+            return done();
+        }, what);
+    }
+
     [Fact]
     public void CorpsRaceWonTakesTheRankAndItsReward()
     {
@@ -239,13 +252,7 @@ public class PvpTests
 
         // The race screen runs the manager each frame; its fast race is over, won (the fighters
         // themselves are art that the engine stand-in does not have).
-        CorpsRaceMgr.Instance().mRaceState = CorpsRaceMgr.RACE_STATE.FAST_RACE;
-        CorpsRaceMgr.Instance().RaceOver(1);
-        Engine.Until(() =>
-        {
-            CorpsRaceMgr.Instance().Update();
-            return Mansion.Main.corpsData.Rank == 1;
-        }, "the race result");
+        WinFastRace(() => Mansion.Main.corpsData.Rank == 1, "the race result");
         Assert.Equal(1u, player.Mansion.corpsData.Rank);
         Assert.Equal(money + 200, Mansion.Main.money);
         Assert.Equal(Mansion.Main.money, player.Mansion.money);
@@ -277,13 +284,7 @@ public class PvpTests
         Engine.Until(() => screen.FriendCorps.InstCorpsRank != null, "the friend's entry");
         screen.FriendCorps.gameObject.SendMessage("RaceStart");
         Engine.Until(() => Application.loadedLevelName == "Doujiang-fright", "the race");
-        CorpsRaceMgr.Instance().mRaceState = CorpsRaceMgr.RACE_STATE.FAST_RACE;
-        CorpsRaceMgr.Instance().RaceOver(1);
-        Engine.Until(() =>
-        {
-            CorpsRaceMgr.Instance().Update();
-            return CorpsRaceMgr.Instance().mRaceState == CorpsRaceMgr.RACE_STATE.RACE_OVER;
-        }, "the race's end");
+        WinFastRace(() => CorpsRaceMgr.Instance().mRaceState == CorpsRaceMgr.RACE_STATE.RACE_OVER, "the race's end");
         Engine.Frames(10);
         Assert.Equal(new ulong[] { money, money }, new[] { Mansion.Main.money, player.Mansion.money });
         Assert.Equal(new uint[] { rank, 1 }, new[] { player.Mansion.corpsData.Rank, friend.Mansion.corpsData.Rank });

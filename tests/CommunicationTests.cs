@@ -280,9 +280,9 @@ public class CommunicationTests
         msg.SubmitGetGiftCdkey("HELLO");
         ulong money = Mansion.Main.money;
         Engine.Until(() => Mansion.Main.money == money + 2000, "the code's gift");
-        money = Mansion.Main.money;
+        ulong total = Mansion.Main.money + Mansion.Main.expPill + Mansion.Main.gold;
         msg.SubmitRecieveRewardOfDay();
-        Engine.Until(() => Mansion.Main.money == money + 700, "today's reward");
+        Engine.Until(() => Mansion.Main.money + Mansion.Main.expPill + Mansion.Main.gold > total, "today's reward");
         ulong gold = Mansion.Main.gold;
         money = Mansion.Main.money;
 

@@ -144,7 +144,7 @@ public class CorpsRaceMgr
         {
             for (int j = 0; j < Corpses[i].Heros.Length; j++)
             {
-                if (Corpses[i].Heros[j].Hero == null) { continue; }
+                if (Corpses[i].Heros[j] == null || Corpses[i].Heros[j].Hero == null) { continue; }
                 BaseCharacter bsc = Corpses[i].Heros[j].Hero.attribute.attribute.bsc;
                 if (bShow)
                 {

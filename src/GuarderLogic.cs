@@ -867,7 +867,10 @@ public class GuarderLogic : MonoBehaviour
                             break;
                         }
                         else
+                        {
                             ATKTimes = 0;
+                            AddtionAtkTs = 0;
+                        }
                     }
                     else
                     {

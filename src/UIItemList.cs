@@ -46,6 +46,17 @@ public class UIItemList : MonoBehaviour
         // is reactivated if it was hidden.
         if (UIItem.sCurInstItem != null)
         {
+            // A selected entry hides itself when its stock runs out, and a hidden entry runs no
+            // Update, so it and the preview are shown again from here once the stock is back.
+            if (!UIItem.sCurInstItem.gameObject.activeSelf && UIItem.sCurInstItem.baseItem != null
+                && Mansion.Main.EquipList.ContainsKey(UIItem.sCurInstItem.baseItem.name))
+            {
+                UIItem.sCurInstItem.gameObject.SetActive(true);
+                if (SelectItem != null)
+                {
+                    SelectItem.gameObject.SetActive(true);
+                }
+            }
             if (SelectItem != null)
             {
                 if (SelectItem.baseItem != UIItem.sCurInstItem.baseItem)

@@ -317,14 +317,27 @@ public class HeroTests
     [Fact]
     public void SynthesisMakesTheTargetFromFragmentsAndMaterials()
     {
-        GameServer.Player player = Servers.LoggedIn("heroes-synthesis", m => m.AddSynthesisItem("明珠碎片", 5));
+        GameServer.Player player = Servers.LoggedIn("heroes-synthesis", m => { m.AddSynthesisItem("明珠碎片", 5); m.AddEquip("明珠", 1); });
         UIItemSynthesis synthesis = Screen<UIItemSynthesis>("ItemSynthesis");
         UIItem fragment = Screen<UIItem>("Fragment");
         fragment.baseItem = BaseItem.SynthesisItemList["明珠碎片"];
         fragment.SendMessage("Select");
         Engine.Frames(1);
+
+        // The selected pearl of the jewelry list hides when it is sold, and shows again once one is made.
+        UIItemList jewelry = Screen<UIItemList>("Jewelry");
+        jewelry.ItemType = BaseItem.ITEM_TYPE.饰品;
+        jewelry.Grid = Grid();
+        jewelry.PrefabItem = EngineLoop.Prefab("Item").AddComponent<UIItem>();
+        Engine.Frames(1);
+        UIItem pearl = jewelry.Grid.GetComponentsInChildren<UIItem>().Single(i => i.baseItem.name == "明珠");
+        pearl.SendMessage("Select");
+        pearl.SendMessage("Sale");
+        Engine.Until(() => !pearl.gameObject.activeSelf, "the sold pearl hidden");
         synthesis.SendMessage("Synthesis");
         Engine.Until(() => Mansion.Main.EquipList.ContainsKey("明珠"), "the made item");
+        Engine.Frames(2);
+        Assert.True(pearl.gameObject.activeSelf);
         Assert.False(Mansion.Main.EquipList.ContainsKey("玉佩"));
         Assert.Null(Mansion.Main.GetSynthesisItem("明珠碎片"));
         Assert.Equal("1", player.Mansion.EquipList["明珠"]);

@@ -27,7 +27,17 @@ public class UITaskList : MonoBehaviour {
 	
 	// Update is called once per frame
 	void Update () {
-	
+		if (Grid == null) return;
+
+		// A row hidden below its unlock level runs no Update of its own, so it is shown from here
+		// once the player reaches that level.
+		for (int i=0; i<Grid.transform.childCount; i++) {
+			UITaskData uiTask = Grid.transform.GetChild(i).GetComponent<UITaskData>();
+			if (!uiTask.gameObject.activeSelf && uiTask.InstData.completeFlag < 2 && Mansion.Main.lv >= uiTask.InstData.unlockLv) {
+				uiTask.gameObject.SetActive(true);
+				Grid.repositionNow = true;
+			}
+		}
 	}
 	
 	public void UpdateList(){

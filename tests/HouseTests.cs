@@ -253,7 +253,7 @@ public class HouseTests
     [Fact]
     public void CompletedTaskGivesItsRewardAndTheNextTask()
     {
-        GameServer.Player player = Enter(m => { });
+        GameServer.Player player = Enter(m => m.TaskList[1].unlockLv = (byte)(m.lv + 1));
         Assert.Equal(2, Mansion.Main.TaskList.Count);
         CharacterMsg.Instance().SubmitGetRecruit(1);
         Engine.Until(() => Mansion.Main.TaskList[0].completeFlag == 1, "the task list update");
@@ -274,6 +274,13 @@ public class HouseTests
         Assert.Equal(money + 500, Mansion.Main.money);
         Assert.Equal(money + 500, player.Mansion.money);
         Assert.Equal("招募2", player.Mansion.TaskList[0].id);
+
+        // The task above the player's level is hidden until the player reaches that level.
+        GameObject locked = list.Grid.transform.GetComponentsInChildren<UITaskData>(true).Single(t => t.InstData.id == "斗将").gameObject;
+        Assert.False(locked.activeSelf);
+        Mansion.Main.lv++;
+        Engine.Frames(1);
+        Assert.True(locked.activeSelf);
     }
 
     [Fact]
